@@ -1,4 +1,4 @@
-using evleren;
+using gift2humanity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using System.Web;
 using System.Net.Mail;
 using System.Net.Mime;
 
-using evleren;
+using gift2humanity;
 
 namespace wcfhumanity
 {

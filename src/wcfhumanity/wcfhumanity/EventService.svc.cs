@@ -305,6 +305,11 @@ namespace wcfhumanity
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
                     mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray()); 
+                    row = new Dictionary<String, Object>();
+                    row.Add("Status", "Success");
+                    row.Add("StatusMsg", "Success");
+                    Info.Add(row);
+                    s = serializer.Serialize(Info);
                 }
                 else
                 {
@@ -368,6 +373,11 @@ namespace wcfhumanity
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
                     mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray());
+                    row = new Dictionary<String, Object>();
+                    row.Add("Status", "Success");
+                    row.Add("StatusMsg", "Success");
+                    Info.Add(row);
+                    s = serializer.Serialize(Info);
                 }
                 else
                 {
@@ -415,6 +425,11 @@ namespace wcfhumanity
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
                     mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Delete", param.ToArray());
+                    row = new Dictionary<String, Object>();
+                    row.Add("Status", "Success");
+                    row.Add("StatusMsg", "Success");
+                    Info.Add(row);
+                    s = serializer.Serialize(Info);
                 }
                 else
                 {
