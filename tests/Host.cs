@@ -37,6 +37,30 @@ namespace wcfhumanity.Tests
         public static JsonElement[] Data(this JsonElement answer) =>
             answer[0].TryGetProperty("responseData", out var rows) ? rows.EnumerateArray().ToArray() : new JsonElement[0];
 
+        public static object Individual(string mobileNo) => new
+        {
+            RegistartionId = 0, ContactPersonName = "Asha Patel", Address1 = "12 Ring Road", Address2 = "Adajan", State = "Gujarat", City = "Surat",
+            Pincode = "395009", EmailId1 = "asha@example.in", EmailId2 = "", ContactNO1 = mobileNo, ContactNO2 = "", DateOfBirth = "01/02/1990",
+            Qualification = "BSc", Gender = "F", Age = "35"
+        };
+
+        // Registers an individual, sets the password and logs in: the session's LoginId and SessionId.
+        public static (string LoginId, string SessionId) SignUp(string mobileNo)
+        {
+            Call("Add_Individual_Save", Individual(mobileNo));
+            Call("Change_Password", new { MobileNo = mobileNo, Password = "secret1", FirstTimePasswordChanged = 1 });
+            var login = Call("User_login", new { MobileNo = mobileNo, Password = "secret1" });
+            return (login.First("LoginId"), login.First("SessionId"));
+        }
+
+        // Adds a service to the catalogue: its ServiceId.
+        public static string NewService()
+        {
+            string name = "Service " + NewMobileNo();
+            Call("AddService", new { ServiceID = 0, ServiceName = name, ServiceNameGuj = "g" });
+            return Call("GetAllService", "{}").Data().Single(r => r.GetProperty("ServiceName").GetString() == name).GetProperty("ServiceId").ToString();
+        }
+
         public static string NewMobileNo() { lock (Rnd) return "9" + Rnd.Next(100000000, 999999999); }
     }
 }

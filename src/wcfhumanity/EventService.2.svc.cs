@@ -233,7 +233,7 @@ namespace wcfhumanity
                             imageBytes = Convert.FromBase64String(EventImage);
                             string unique_id = System.DateTime.Now.ToString("dd/MM/yyyyhh/mm").Replace("/", "").Replace("-", "");
                             imgname = EventId.ToString() + "_" + unique_id + ".jpg";
-                            File.WriteAllBytes(HttpContext.Current.Server.MapPath("event-images/" + imgname) + "", imageBytes);
+                            File.WriteAllBytes(HttpRuntime.AppDomainAppPath + "event-images/" + imgname + "", imageBytes);
                             SqlHelper.ExecuteNonQuery(connString, "SP_Event_Image_Upload", EventId, imgname);
 
                             result = new Dictionary<string, object>();
@@ -500,6 +500,12 @@ namespace wcfhumanity
                 DataTable dt = ds.Tables[0];
                 string MobileNo = dt.Rows[0].ItemArray[0].ToString();
                 SqlHelper.ExecuteNonQuery(connString, "SP_Add_User_Policy", MobileNo);
+
+                result = new Dictionary<string, object>();
+                result.Add("Status", "Success");
+                result.Add("StatusMsg", "Success");
+                resultparent.Add(result);
+                strResult = serializer.Serialize(resultparent);
             }
             catch (Exception e)
             {

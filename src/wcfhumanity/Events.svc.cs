@@ -607,7 +607,7 @@ namespace wcfhumanity
                             imageBytes = Convert.FromBase64String(ProfileImage);
                             string nowDate = DateTime.Now.ToString("dd/MM/yyyyhh/mm").Replace("/", "").Replace("-", "");
                             sFileName = RegistartionId.ToString() + "_" + nowDate + ".jpg";
-                            System.IO.File.WriteAllBytes(HttpContext.Current.Server.MapPath("profile-images/" + sFileName), imageBytes);
+                            System.IO.File.WriteAllBytes(HttpRuntime.AppDomainAppPath + "profile-images/" + sFileName, imageBytes);
                         }
 
                         string[] paramName = new string[] { "@RegistartionId", "@OrgName", "@OrgAddress1", "@OrgAddress2", "@OrgEstDate", "@ContactPersonName", "@Address1", "@Address2", "@State", "@City", "@Pincode", "@EmailId1", "@EmailId2", "@ContactNO1",

@@ -11,6 +11,52 @@ CREATE TABLE IF NOT EXISTS Service (
     CreateDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
+CREATE TABLE IF NOT EXISTS Registration (
+    RegistartionId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    OrgName VARCHAR(200), OrgAddress1 VARCHAR(300), OrgAddress2 VARCHAR(300), OrgEstDate VARCHAR(20),
+    ContactPersonName VARCHAR(200), Address1 VARCHAR(300), Address2 VARCHAR(300), State VARCHAR(100), City VARCHAR(100),
+    Pincode VARCHAR(20), EmailId1 VARCHAR(200), EmailId2 VARCHAR(200), ContactNO1 VARCHAR(20), ContactNO2 VARCHAR(20),
+    DateOfBirth VARCHAR(20), Qualification VARCHAR(200), Gender VARCHAR(20), Age VARCHAR(10), ServiceTypeId BIGINT,
+    ProfileImage VARCHAR(200) NOT NULL DEFAULT '', OrgImage VARCHAR(200) NOT NULL DEFAULT '', IsProfileUpdated BOOLEAN NOT NULL DEFAULT FALSE,
+    ReferenceByName VARCHAR(200), ReferenceByAddress VARCHAR(300), ReferenceByContactNo VARCHAR(20),
+    EmergencyContactPerson VARCHAR(200), EmergencyAddress VARCHAR(300), EmergencyContactNo VARCHAR(20), EmergencyRelationship VARCHAR(100),
+    CreateDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS Login (
+    LoginId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    RegistartionId BIGINT NOT NULL,
+    MobileNo VARCHAR(20) NOT NULL UNIQUE,
+    Password VARCHAR(500) NOT NULL DEFAULT '',
+    FirstTimePasswordChanged BOOLEAN NOT NULL DEFAULT FALSE,
+    CreateDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS UserService (
+    LoginId BIGINT NOT NULL,
+    ServiceId BIGINT NOT NULL,
+    PRIMARY KEY (LoginId, ServiceId)
+);
+
+CREATE TABLE IF NOT EXISTS UserFamilyDetails (
+    FamilyDetailsId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    LoginId BIGINT NOT NULL,
+    FamilyMemName VARCHAR(200),
+    Relationship VARCHAR(100)
+);
+
+CREATE TABLE IF NOT EXISTS UserPolicy (
+    MobileNo VARCHAR(20) PRIMARY KEY,
+    ShareMobileNo BOOLEAN NOT NULL DEFAULT FALSE,
+    ShareEmailId BOOLEAN NOT NULL DEFAULT FALSE,
+    ShareOtherContactDetail BOOLEAN NOT NULL DEFAULT FALSE,
+    ShareMobileNoConfirm BOOLEAN NOT NULL DEFAULT FALSE,
+    ShareEmailIdConfirm BOOLEAN NOT NULL DEFAULT FALSE,
+    ShareOtherContactDetailConfirm BOOLEAN NOT NULL DEFAULT FALSE,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdateDateTime DATETIME NULL
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE Get_All_Service()
@@ -38,6 +84,202 @@ END //
 CREATE OR REPLACE PROCEDURE Service_Delete(IN ServiceId BIGINT)
 BEGIN
     DELETE s FROM Service s WHERE s.ServiceId = ServiceId;
+END //
+
+-- Accounts: registration, login, password.
+
+-- RegistartionId 0 adds, another updates; answers the registration's id.
+CREATE OR REPLACE PROCEDURE Registration_Individual_Save(IN RegistartionId BIGINT, IN ContactPersonName VARCHAR(200), IN Address1 VARCHAR(300),
+    IN Address2 VARCHAR(300), IN State VARCHAR(100), IN City VARCHAR(100), IN Pincode VARCHAR(20), IN EmailId1 VARCHAR(200), IN EmailId2 VARCHAR(200),
+    IN ContactNO1 VARCHAR(20), IN ContactNO2 VARCHAR(20), IN DateOfBirth VARCHAR(20), IN Qualification VARCHAR(200), IN Gender VARCHAR(20),
+    IN Age VARCHAR(10), IN ServiceTypeId BIGINT)
+BEGIN
+    CALL Registration_organization_Save(RegistartionId, NULL, NULL, NULL, NULL, ContactPersonName, Address1, Address2, State, City, Pincode,
+        EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId);
+END //
+
+CREATE OR REPLACE PROCEDURE Registration_organization_Save(IN RegistartionId BIGINT, IN OrgName VARCHAR(200), IN OrgAddress1 VARCHAR(300),
+    IN OrgAddress2 VARCHAR(300), IN OrgEstDate VARCHAR(20), IN ContactPersonName VARCHAR(200), IN Address1 VARCHAR(300),
+    IN Address2 VARCHAR(300), IN State VARCHAR(100), IN City VARCHAR(100), IN Pincode VARCHAR(20), IN EmailId1 VARCHAR(200), IN EmailId2 VARCHAR(200),
+    IN ContactNO1 VARCHAR(20), IN ContactNO2 VARCHAR(20), IN DateOfBirth VARCHAR(20), IN Qualification VARCHAR(200), IN Gender VARCHAR(20),
+    IN Age VARCHAR(10), IN ServiceTypeId BIGINT)
+BEGIN
+    IF RegistartionId = 0 THEN
+        INSERT INTO Registration (OrgName, OrgAddress1, OrgAddress2, OrgEstDate, ContactPersonName, Address1, Address2, State, City, Pincode,
+            EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId)
+        VALUES (OrgName, OrgAddress1, OrgAddress2, OrgEstDate, ContactPersonName, Address1, Address2, State, City, Pincode,
+            EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId);
+        SELECT LAST_INSERT_ID();
+    ELSE
+        UPDATE Registration r SET r.OrgName = OrgName, r.OrgAddress1 = OrgAddress1, r.OrgAddress2 = OrgAddress2, r.OrgEstDate = OrgEstDate,
+            r.ContactPersonName = ContactPersonName, r.Address1 = Address1, r.Address2 = Address2, r.State = State, r.City = City,
+            r.Pincode = Pincode, r.EmailId1 = EmailId1, r.EmailId2 = EmailId2, r.ContactNO1 = ContactNO1, r.ContactNO2 = ContactNO2,
+            r.DateOfBirth = DateOfBirth, r.Qualification = Qualification, r.Gender = Gender, r.Age = Age, r.ServiceTypeId = ServiceTypeId
+        WHERE r.RegistartionId = RegistartionId;
+        SELECT RegistartionId;
+    END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_check_mobileno_Duplicate(IN ContactNO1 VARCHAR(20))
+BEGIN
+    SELECT COUNT(*) FROM Login l WHERE l.MobileNo = ContactNO1;
+END //
+
+-- LoginID 0 adds, another updates; answers the login's id.
+CREATE OR REPLACE PROCEDURE Login_Save(IN LoginID BIGINT, IN RegistartionID BIGINT, IN MobileNo VARCHAR(20), IN Password VARCHAR(500),
+    IN FirstTimePasswordChanged BOOLEAN)
+BEGIN
+    IF LoginID = 0 THEN
+        INSERT INTO Login (RegistartionId, MobileNo, Password, FirstTimePasswordChanged)
+        VALUES (RegistartionID, MobileNo, Password, FirstTimePasswordChanged);
+        SELECT LAST_INSERT_ID();
+    ELSE
+        UPDATE Login l SET l.RegistartionId = RegistartionID, l.MobileNo = MobileNo, l.Password = Password,
+            l.FirstTimePasswordChanged = FirstTimePasswordChanged WHERE l.LoginId = LoginID;
+        SELECT LoginID;
+    END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_valid_user_check(IN ContactNO1 VARCHAR(20))
+BEGIN
+    SELECT l.LoginId, l.FirstTimePasswordChanged FROM Login l WHERE l.MobileNo = ContactNO1;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_ChangePassword_By_user(IN ContactNO1 VARCHAR(20), IN Password VARCHAR(500), IN FirstTimePasswordChanged BOOLEAN)
+BEGIN
+    UPDATE Login l SET l.Password = Password, l.FirstTimePasswordChanged = FirstTimePasswordChanged WHERE l.MobileNo = ContactNO1;
+END //
+
+CREATE OR REPLACE PROCEDURE Login_user(IN MobileNo VARCHAR(20))
+BEGIN
+    SELECT l.LoginId, l.Password FROM Login l WHERE l.MobileNo = MobileNo;
+END //
+
+-- Profiles: LoginId first, RegistartionId second.
+CREATE OR REPLACE PROCEDURE SP_Get_LoginInfo_By_MobileNo(IN MobileNo VARCHAR(20))
+BEGIN
+    SELECT l.LoginId, l.RegistartionId FROM Login l WHERE l.MobileNo = MobileNo;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_LoginId_By_MobileNo(IN MobileNo VARCHAR(20))
+BEGIN
+    SELECT l.LoginId FROM Login l WHERE l.MobileNo = MobileNo;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_LoginId_By_RegistartionId(IN RegistartionId BIGINT)
+BEGIN
+    SELECT l.LoginId FROM Login l WHERE l.RegistartionId = RegistartionId;
+END //
+
+CREATE OR REPLACE PROCEDURE Get_User_Info_By_registrationId(IN RegistartionId BIGINT)
+BEGIN
+    SELECT r.RegistartionId, r.OrgName, r.OrgAddress1, r.OrgAddress2, r.OrgEstDate, r.ContactPersonName, r.Address1, r.Address2, r.State,
+        r.City, r.Pincode, r.EmailId1, r.EmailId2, r.ContactNO1, r.ContactNO2, r.DateOfBirth, r.Qualification, r.Gender, r.Age,
+        r.ServiceTypeId, r.ProfileImage
+    FROM Registration r WHERE r.RegistartionId = RegistartionId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_Service_By_LoginId(IN LoginId BIGINT)
+BEGIN
+    SELECT s.ServiceId AS ServiceID, s.ServiceName, s.ServiceNameGuj, s.Status
+    FROM UserService us JOIN Service s ON s.ServiceId = us.ServiceId WHERE us.LoginId = LoginId ORDER BY s.ServiceId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_User_ReferenceDetails_Get(IN LoginId BIGINT)
+BEGIN
+    SELECT r.ReferenceByName, r.ReferenceByAddress, r.ReferenceByContactNo, r.EmergencyContactPerson AS EmergencyConatactPerson,
+        r.EmergencyContactNo, r.EmergencyAddress, r.EmergencyRelationship
+    FROM Login l JOIN Registration r ON r.RegistartionId = l.RegistartionId WHERE l.LoginId = LoginId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_User_FamilyDetails_Get(IN LoginId BIGINT)
+BEGIN
+    SELECT f.FamilyMemName, f.Relationship FROM UserFamilyDetails f WHERE f.LoginId = LoginId ORDER BY f.FamilyDetailsId;
+END //
+
+-- An empty ProfileImage keeps the image the profile has.
+CREATE OR REPLACE PROCEDURE SP_Update_Profile(IN RegistartionId BIGINT, IN OrgName VARCHAR(200), IN OrgAddress1 VARCHAR(300),
+    IN OrgAddress2 VARCHAR(300), IN OrgEstDate VARCHAR(20), IN ContactPersonName VARCHAR(200), IN Address1 VARCHAR(300),
+    IN Address2 VARCHAR(300), IN State VARCHAR(100), IN City VARCHAR(100), IN Pincode VARCHAR(20), IN EmailId1 VARCHAR(200), IN EmailId2 VARCHAR(200),
+    IN ContactNO1 VARCHAR(20), IN ContactNO2 VARCHAR(20), IN DateOfBirth VARCHAR(20), IN Qualification VARCHAR(200), IN Gender VARCHAR(20),
+    IN Age VARCHAR(10), IN ServiceTypeId BIGINT, IN ProfileImage VARCHAR(200), IN OrgImage VARCHAR(200), IN IsProfileUpdated BOOLEAN)
+BEGIN
+    CALL Registration_organization_Save(RegistartionId, OrgName, OrgAddress1, OrgAddress2, OrgEstDate, ContactPersonName, Address1, Address2,
+        State, City, Pincode, EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId);
+    UPDATE Registration r SET r.ProfileImage = IF(ProfileImage = '', r.ProfileImage, ProfileImage),
+        r.OrgImage = IF(OrgImage = '', r.OrgImage, OrgImage), r.IsProfileUpdated = IsProfileUpdated
+    WHERE r.RegistartionId = RegistartionId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Update_Profile_2(IN RegistartionId BIGINT, IN ReferenceName VARCHAR(200), IN ReferenceAddress VARCHAR(300),
+    IN ReferenceContactNo VARCHAR(20), IN EmergencyPersonName VARCHAR(200), IN EmergencyPersonAddress VARCHAR(300),
+    IN EmergencyContactNo VARCHAR(20), IN EmergencyPersonRelationship VARCHAR(100))
+BEGIN
+    UPDATE Registration r SET r.ReferenceByName = ReferenceName, r.ReferenceByAddress = ReferenceAddress, r.ReferenceByContactNo = ReferenceContactNo,
+        r.EmergencyContactPerson = EmergencyPersonName, r.EmergencyAddress = EmergencyPersonAddress, r.EmergencyContactNo = EmergencyContactNo,
+        r.EmergencyRelationship = EmergencyPersonRelationship
+    WHERE r.RegistartionId = RegistartionId;
+END //
+
+-- Services a user offers.
+CREATE OR REPLACE PROCEDURE User_Service_Save(IN LoginId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    INSERT IGNORE INTO UserService (LoginId, ServiceId) VALUES (LoginId, ServiceId);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_delete_Service_By_LoginId(IN LoginId BIGINT)
+BEGIN
+    DELETE us FROM UserService us WHERE us.LoginId = LoginId;
+END //
+
+-- The other users offering a service, with their profile and sharing policy.
+CREATE OR REPLACE PROCEDURE SP_Get_AllUser_By_ServiceId(IN LoginId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    SELECT r.RegistartionId, r.OrgName, r.OrgAddress1, r.OrgAddress2, r.OrgEstDate, r.ContactPersonName, r.Address1, r.Address2, r.State,
+        r.City, r.Pincode, r.EmailId1, r.EmailId2, r.ContactNO1, r.ContactNO2, r.DateOfBirth, r.Qualification, r.Gender, r.Age,
+        r.ServiceTypeId, r.ReferenceByName, r.ReferenceByAddress, r.ReferenceByContactNo, r.EmergencyContactPerson, r.EmergencyContactNo,
+        r.EmergencyRelationship, s.ServiceName, s.ServiceNameGuj, s.ServiceId, p.ShareMobileNo, p.ShareEmailId, p.ShareOtherContactDetail,
+        p.ShareMobileNoConfirm, p.ShareOtherContactDetailConfirm, l.LoginId, l.MobileNo
+    FROM UserService us
+        JOIN Login l ON l.LoginId = us.LoginId
+        JOIN Registration r ON r.RegistartionId = l.RegistartionId
+        JOIN Service s ON s.ServiceId = us.ServiceId
+        LEFT JOIN UserPolicy p ON p.MobileNo = l.MobileNo
+    WHERE us.ServiceId = ServiceId AND us.LoginId <> LoginId ORDER BY l.LoginId;
+END //
+
+-- Family members.
+CREATE OR REPLACE PROCEDURE SP_User_FamilyDetails_delete_By_Login(IN LoginId BIGINT)
+BEGIN
+    DELETE f FROM UserFamilyDetails f WHERE f.LoginId = LoginId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_User_FamilyDetails_Save(IN LoginId BIGINT, IN FamilyMemName VARCHAR(200), IN Relationship VARCHAR(100))
+BEGIN
+    INSERT INTO UserFamilyDetails (LoginId, FamilyMemName, Relationship) VALUES (LoginId, FamilyMemName, Relationship);
+END //
+
+-- Sharing policy: a new one shares nothing.
+CREATE OR REPLACE PROCEDURE SP_Add_User_Policy(IN MobileNo VARCHAR(20))
+BEGIN
+    INSERT IGNORE INTO UserPolicy (MobileNo) VALUES (MobileNo);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_User_Policy_Get(IN MobileNo VARCHAR(20))
+BEGIN
+    SELECT p.MobileNo, p.ShareMobileNo, p.ShareEmailId, p.ShareOtherContactDetail, p.ShareMobileNoConfirm, p.ShareEmailIdConfirm,
+        p.ShareOtherContactDetailConfirm, p.CreatedDateTime, p.UpdateDateTime
+    FROM UserPolicy p WHERE p.MobileNo = MobileNo;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_User_Policy_Edit(IN MobileNo VARCHAR(20), IN ShareMobileNo BOOLEAN, IN ShareEmailId BOOLEAN,
+    IN ShareOtherContactDetail BOOLEAN, IN ShareMobileNoConfirm BOOLEAN, IN ShareEmailIdConfirm BOOLEAN,
+    IN ShareOtherContactDetailConfirm BOOLEAN, IN UpdateDateTime DATETIME)
+BEGIN
+    UPDATE UserPolicy p SET p.ShareMobileNo = ShareMobileNo, p.ShareEmailId = ShareEmailId, p.ShareOtherContactDetail = ShareOtherContactDetail,
+        p.ShareMobileNoConfirm = ShareMobileNoConfirm, p.ShareEmailIdConfirm = ShareEmailIdConfirm,
+        p.ShareOtherContactDetailConfirm = ShareOtherContactDetailConfirm, p.UpdateDateTime = UpdateDateTime
+    WHERE p.MobileNo = MobileNo;
 END //
 
 DELIMITER ;
