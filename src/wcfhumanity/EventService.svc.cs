@@ -111,7 +111,7 @@ namespace wcfhumanity
                                 respData = respData + "EventDate:" + Convert.ToDateTime(dr["EventDate"].ToString().Replace("12:00:00 AM", "").Replace("12:00:00 PM", "")).ToString("dd/MM/yyyy") + ",";
                                 respData = respData + "EventCelebrateOrgName:" + dr["EventCelebrateOrgName"].ToString() + ",";
 
-                                if (dr["ShareOtherContactDetail"].ToString() == "1")
+                                if (dr["ShareOtherContactDetail"].ToString() == "True")
                                 {
                                     respData = respData + "HandlerName:" + dr["HandlerName"].ToString() + ",";
                                     

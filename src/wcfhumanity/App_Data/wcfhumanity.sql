@@ -57,6 +57,57 @@ CREATE TABLE IF NOT EXISTS UserPolicy (
     UpdateDateTime DATETIME NULL
 );
 
+CREATE TABLE IF NOT EXISTS EventMaster (
+    EventId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    LoginId BIGINT NOT NULL,
+    EventDate DATETIME NOT NULL,
+    EventTitle VARCHAR(300), EventAddress VARCHAR(500), OrgName VARCHAR(200),
+    HandlerName VARCHAR(200), HandlerAddress VARCHAR(500), HandlerMobile1 VARCHAR(20), HandlerMobile2 VARCHAR(20),
+    HandlerEmail1 VARCHAR(200), HandlerEmail2 VARCHAR(200), EventType VARCHAR(100), NoOfMembers INT,
+    EventCelebrateOrgName VARCHAR(200), EventCelebrateOrgAddress VARCHAR(500), EventCelebrateOrgMobile1 VARCHAR(20),
+    EventCelebrateOrgMobile2 VARCHAR(20), EventCelebrateOrgEmail1 VARCHAR(200), EventCelebrateOrgEmail2 VARCHAR(200),
+    EventDetails TEXT,
+    CreateDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS EventService (
+    EventId BIGINT NOT NULL,
+    ServiceId BIGINT NOT NULL,
+    PRIMARY KEY (EventId, ServiceId)
+);
+
+CREATE TABLE IF NOT EXISTS EventBeneficial (
+    BeneficialId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    EventId BIGINT NOT NULL,
+    BeneficialName VARCHAR(200),
+    Status BOOLEAN NOT NULL DEFAULT TRUE,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS EventImage (
+    EventImageId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    EventId BIGINT NOT NULL,
+    EventImageName VARCHAR(200) NOT NULL,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Banners and videos: no operation writes them.
+CREATE TABLE IF NOT EXISTS Banner (
+    BannerId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    ServiceId BIGINT NULL,
+    BannerImage VARCHAR(200) NOT NULL,
+    Status BOOLEAN NOT NULL DEFAULT TRUE,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS Video (
+    VideoId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    ServiceId BIGINT NOT NULL,
+    videolink VARCHAR(500) NOT NULL,
+    Status BOOLEAN NOT NULL DEFAULT TRUE,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE Get_All_Service()
@@ -280,6 +331,165 @@ BEGIN
         p.ShareMobileNoConfirm = ShareMobileNoConfirm, p.ShareEmailIdConfirm = ShareEmailIdConfirm,
         p.ShareOtherContactDetailConfirm = ShareOtherContactDetailConfirm, p.UpdateDateTime = UpdateDateTime
     WHERE p.MobileNo = MobileNo;
+END //
+
+-- Events: EventId 0 adds, another updates; answers the event's id.
+CREATE OR REPLACE PROCEDURE EventMaster_Save(IN EventId BIGINT, IN LoginId BIGINT, IN EventDate DATETIME, IN EventTitle VARCHAR(300),
+    IN EventAddress VARCHAR(500), IN OrgName VARCHAR(200), IN HandlerName VARCHAR(200), IN HandlerAddress VARCHAR(500),
+    IN HandlerMobile1 VARCHAR(20), IN HandlerMobile2 VARCHAR(20), IN HandlerEmail1 VARCHAR(200), IN HandlerEmail2 VARCHAR(200),
+    IN EventType VARCHAR(100), IN NoOfMembers INT, IN EventCelebrateOrgName VARCHAR(200), IN EventCelebrateOrgAddress VARCHAR(500),
+    IN EventCelebrateOrgMobile1 VARCHAR(20), IN EventCelebrateOrgMobile2 VARCHAR(20), IN EventCelebrateOrgEmail1 VARCHAR(200),
+    IN EventCelebrateOrgEmail2 VARCHAR(200), IN EventDetails TEXT)
+BEGIN
+    IF EventId = 0 THEN
+        INSERT INTO EventMaster (LoginId, EventDate, EventTitle, EventAddress, OrgName, HandlerName, HandlerAddress, HandlerMobile1,
+            HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress,
+            EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails)
+        VALUES (LoginId, EventDate, EventTitle, EventAddress, OrgName, HandlerName, HandlerAddress, HandlerMobile1,
+            HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress,
+            EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails);
+        SELECT LAST_INSERT_ID();
+    ELSE
+        UPDATE EventMaster e SET e.LoginId = LoginId, e.EventDate = EventDate, e.EventTitle = EventTitle, e.EventAddress = EventAddress,
+            e.OrgName = OrgName, e.HandlerName = HandlerName, e.HandlerAddress = HandlerAddress, e.HandlerMobile1 = HandlerMobile1,
+            e.HandlerMobile2 = HandlerMobile2, e.HandlerEmail1 = HandlerEmail1, e.HandlerEmail2 = HandlerEmail2, e.EventType = EventType,
+            e.NoOfMembers = NoOfMembers, e.EventCelebrateOrgName = EventCelebrateOrgName, e.EventCelebrateOrgAddress = EventCelebrateOrgAddress,
+            e.EventCelebrateOrgMobile1 = EventCelebrateOrgMobile1, e.EventCelebrateOrgMobile2 = EventCelebrateOrgMobile2,
+            e.EventCelebrateOrgEmail1 = EventCelebrateOrgEmail1, e.EventCelebrateOrgEmail2 = EventCelebrateOrgEmail2, e.EventDetails = EventDetails
+        WHERE e.EventId = EventId;
+        SELECT EventId;
+    END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Eventwise_Service_Save(IN EventId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    INSERT IGNORE INTO EventService (EventId, ServiceId) VALUES (EventId, ServiceId);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Delete_Service_By_EventId(IN EventId BIGINT)
+BEGIN
+    DELETE es FROM EventService es WHERE es.EventId = EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE Event_Beneficial_Save(IN EventId BIGINT, IN BeneficialName VARCHAR(200))
+BEGIN
+    INSERT INTO EventBeneficial (EventId, BeneficialName) VALUES (EventId, BeneficialName);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Delete_Beneficial_By_EventId(IN EventId BIGINT)
+BEGIN
+    DELETE b FROM EventBeneficial b WHERE b.EventId = EventId;
+END //
+
+-- The event itself goes last: its affected rows tell whether the event was there.
+CREATE OR REPLACE PROCEDURE SP_Delete_Event_By_EventID(IN EventId BIGINT)
+BEGIN
+    DELETE es FROM EventService es WHERE es.EventId = EventId;
+    DELETE b FROM EventBeneficial b WHERE b.EventId = EventId;
+    DELETE i FROM EventImage i WHERE i.EventId = EventId;
+    DELETE e FROM EventMaster e WHERE e.EventId = EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_View_By_LoginID(IN LoginId BIGINT)
+BEGIN
+    SELECT e.* FROM EventMaster e WHERE e.LoginId = LoginId ORDER BY e.EventDate, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_View_By_EventID(IN EventId BIGINT)
+BEGIN
+    SELECT e.* FROM EventMaster e WHERE e.EventId = EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_All_Event_view()
+BEGIN
+    SELECT e.* FROM EventMaster e ORDER BY e.EventDate, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_PastEvent()
+BEGIN
+    SELECT e.* FROM EventMaster e WHERE e.EventDate < CURDATE() ORDER BY e.EventDate DESC, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_UpCommingEvent()
+BEGIN
+    SELECT e.* FROM EventMaster e WHERE e.EventDate >= CURDATE() ORDER BY e.EventDate, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_View_By_ServiceId(IN ServiceId BIGINT)
+BEGIN
+    SELECT e.* FROM EventMaster e JOIN EventService es ON es.EventId = e.EventId WHERE es.ServiceId = ServiceId ORDER BY e.EventDate, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE Service_Wise_PastEvent(IN ServiceId BIGINT)
+BEGIN
+    SELECT e.* FROM EventMaster e JOIN EventService es ON es.EventId = e.EventId
+    WHERE es.ServiceId = ServiceId AND e.EventDate < CURDATE() ORDER BY e.EventDate DESC, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE Service_Wise_UpCommingEvent(IN ServiceId BIGINT)
+BEGIN
+    SELECT e.* FROM EventMaster e JOIN EventService es ON es.EventId = e.EventId
+    WHERE es.ServiceId = ServiceId AND e.EventDate >= CURDATE() ORDER BY e.EventDate, e.EventId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_Service_By_EventId(IN EventId BIGINT)
+BEGIN
+    SELECT s.ServiceId AS ServiceID, s.ServiceName, s.ServiceNameGuj, s.Status
+    FROM EventService es JOIN Service s ON s.ServiceId = es.ServiceId WHERE es.EventId = EventId ORDER BY s.ServiceId;
+END //
+
+CREATE OR REPLACE PROCEDURE Get_Benefical_By_EventId(IN EventId BIGINT)
+BEGIN
+    SELECT b.BeneficialId, b.BeneficialName, b.EventId, b.Status, b.CreatedDateTime FROM EventBeneficial b WHERE b.EventId = EventId ORDER BY b.BeneficialId;
+END //
+
+CREATE OR REPLACE PROCEDURE Get_Benefical_All()
+BEGIN
+    SELECT b.BeneficialId, b.BeneficialName, b.EventId, b.Status, b.CreatedDateTime FROM EventBeneficial b ORDER BY b.BeneficialId;
+END //
+
+-- The event with the sharing policy of the user with that mobile number.
+CREATE OR REPLACE PROCEDURE SP_Share_EventDetails(IN EventId BIGINT, IN MobileNo VARCHAR(20))
+BEGIN
+    SELECT e.*, p.ShareMobileNo, p.ShareEmailId, p.ShareOtherContactDetail
+    FROM EventMaster e LEFT JOIN UserPolicy p ON p.MobileNo = MobileNo WHERE e.EventId = EventId;
+END //
+
+-- Event images.
+CREATE OR REPLACE PROCEDURE SP_Event_Image_Upload(IN EventId BIGINT, IN EventImageName VARCHAR(200))
+BEGIN
+    INSERT INTO EventImage (EventId, EventImageName) VALUES (EventId, EventImageName);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_Image_Get(IN EventId BIGINT)
+BEGIN
+    SELECT i.EventImageId, i.EventId, i.EventImageName FROM EventImage i WHERE i.EventId = EventId ORDER BY i.EventImageId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_Image_All_Get()
+BEGIN
+    SELECT i.EventImageId, i.EventId, i.EventImageName FROM EventImage i ORDER BY i.EventImageId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Event_Image_Delete(IN EventImageId BIGINT)
+BEGIN
+    DELETE i FROM EventImage i WHERE i.EventImageId = EventImageId;
+END //
+
+-- Banners and videos.
+CREATE OR REPLACE PROCEDURE SP_Banner_Get()
+BEGIN
+    SELECT b.BannerId, b.BannerImage, b.Status, b.CreatedDateTime FROM Banner b ORDER BY b.BannerId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Banner_Get_By_ServiceId(IN ServiceId BIGINT)
+BEGIN
+    SELECT b.BannerId, b.BannerImage AS BannerImageName, b.Status, b.CreatedDateTime FROM Banner b WHERE b.ServiceId = ServiceId ORDER BY b.BannerId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Video_Get_By_ServiceId(IN ServiceId BIGINT)
+BEGIN
+    SELECT v.VideoId, v.videolink, v.Status, v.CreatedDateTime FROM Video v WHERE v.ServiceId = ServiceId ORDER BY v.VideoId;
 END //
 
 DELIMITER ;
