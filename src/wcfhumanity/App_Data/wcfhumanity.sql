@@ -108,6 +108,32 @@ CREATE TABLE IF NOT EXISTS Video (
     CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
+CREATE TABLE IF NOT EXISTS Donor (
+    DonorId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    RegistartionId BIGINT NOT NULL,
+    ServiceId BIGINT NOT NULL,
+    Weight DECIMAL(6,2),
+    BloodGroup VARCHAR(10),
+    Status BOOLEAN NOT NULL DEFAULT TRUE,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS BloodRequest (
+    BloodRequestId BIGINT AUTO_INCREMENT PRIMARY KEY,
+    RegistartionId BIGINT NOT NULL,
+    ServiceId BIGINT NOT NULL,
+    Remarks TEXT,
+    CreatedDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS VolunteerCoordinator (
+    LoginId BIGINT NOT NULL,
+    ServiceId BIGINT NOT NULL,
+    IsVolunteer BOOLEAN NOT NULL DEFAULT FALSE,
+    IsCoordinator BOOLEAN NOT NULL DEFAULT FALSE,
+    PRIMARY KEY (LoginId, ServiceId)
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE Get_All_Service()
@@ -490,6 +516,65 @@ END //
 CREATE OR REPLACE PROCEDURE SP_Video_Get_By_ServiceId(IN ServiceId BIGINT)
 BEGIN
     SELECT v.VideoId, v.videolink, v.Status, v.CreatedDateTime FROM Video v WHERE v.ServiceId = ServiceId ORDER BY v.VideoId;
+END //
+
+-- Donors, with the registration's fields.
+CREATE OR REPLACE PROCEDURE SP_check_Donor_Service_Duplicate(IN RegistartionId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    SELECT COUNT(*) FROM Donor d WHERE d.RegistartionId = RegistartionId AND d.ServiceId = ServiceId;
+END //
+
+CREATE OR REPLACE PROCEDURE Donor_Save(IN RegistartionId BIGINT, IN ServiceId BIGINT, IN Weight DECIMAL(6,2), IN BloodGroup VARCHAR(10))
+BEGIN
+    INSERT INTO Donor (RegistartionId, ServiceId, Weight, BloodGroup) VALUES (RegistartionId, ServiceId, Weight, BloodGroup);
+    SELECT LAST_INSERT_ID();
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_TotalDonor_By_ServiceId(IN ServiceId BIGINT)
+BEGIN
+    SELECT d.RegistartionId, r.ContactPersonName, r.ContactNO1, r.DateOfBirth, r.State, r.City, d.ServiceId, d.Weight, r.Gender, d.BloodGroup, d.Status
+    FROM Donor d JOIN Registration r ON r.RegistartionId = d.RegistartionId WHERE d.ServiceId = ServiceId ORDER BY d.DonorId;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_Donor_Details(IN RegistartionId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    SELECT d.RegistartionId, r.ContactPersonName, r.ContactNO1, r.DateOfBirth, r.State, r.City, d.ServiceId, d.Weight, r.Gender, d.BloodGroup, d.Status
+    FROM Donor d JOIN Registration r ON r.RegistartionId = d.RegistartionId WHERE d.RegistartionId = RegistartionId AND d.ServiceId = ServiceId;
+END //
+
+-- Blood requests: BloodRequestId 0 adds, another updates; answers the request's id.
+CREATE OR REPLACE PROCEDURE Blood_Request_Save(IN BloodRequestId BIGINT, IN RegistrationId BIGINT, IN ServiceId BIGINT, IN Remarks TEXT)
+BEGIN
+    IF BloodRequestId = 0 THEN
+        INSERT INTO BloodRequest (RegistartionId, ServiceId, Remarks) VALUES (RegistrationId, ServiceId, Remarks);
+        SELECT LAST_INSERT_ID();
+    ELSE
+        UPDATE BloodRequest b SET b.RegistartionId = RegistrationId, b.ServiceId = ServiceId, b.Remarks = Remarks WHERE b.BloodRequestId = BloodRequestId;
+        SELECT BloodRequestId;
+    END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_TotalBloodRequest_By_ServiceId(IN ServiceId BIGINT)
+BEGIN
+    SELECT b.BloodRequestId, b.RegistartionId, b.ServiceId, r.ContactPersonName, r.ContactNO1, b.Remarks, b.CreatedDateTime
+    FROM BloodRequest b JOIN Registration r ON r.RegistartionId = b.RegistartionId WHERE b.ServiceId = ServiceId ORDER BY b.BloodRequestId;
+END //
+
+CREATE OR REPLACE PROCEDURE Blood_Request_Delete_By_BloodRequestId(IN BloodRequestId BIGINT, IN RegistrationId BIGINT)
+BEGIN
+    DELETE b FROM BloodRequest b WHERE b.BloodRequestId = BloodRequestId AND b.RegistartionId = RegistrationId;
+END //
+
+-- Volunteers and coordinators: one row for a LoginId and ServiceId.
+CREATE OR REPLACE PROCEDURE volunteer_coordinator_Save(IN LoginId BIGINT, IN ServiceId BIGINT, IN IsVolunteer BOOLEAN, IN IsCoordinator BOOLEAN)
+BEGIN
+    INSERT INTO VolunteerCoordinator (LoginId, ServiceId, IsVolunteer, IsCoordinator) VALUES (LoginId, ServiceId, IsVolunteer, IsCoordinator)
+    ON DUPLICATE KEY UPDATE IsVolunteer = VALUES(IsVolunteer), IsCoordinator = VALUES(IsCoordinator);
+END //
+
+CREATE OR REPLACE PROCEDURE SP_Get_Volunteer_Coordinator_Details_Get(IN LoginId BIGINT, IN ServiceId BIGINT)
+BEGIN
+    SELECT v.LoginId, v.ServiceId, v.IsVolunteer, v.IsCoordinator FROM VolunteerCoordinator v WHERE v.LoginId = LoginId AND v.ServiceId = ServiceId;
 END //
 
 DELIMITER ;
