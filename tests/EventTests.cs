@@ -10,9 +10,9 @@ namespace wcfhumanity.Tests
 {
     public class EventTests
     {
-        static object Event(string title, DateTime date, long eventId = 0) => new
+        static object Event(string title, DateTime date, long eventId = 0, string dateText = null) => new
         {
-            EventId = eventId, EventDate = date.ToString("dd/MM/yyyy"), EventTitle = title, EventAddress = "Town Hall, Surat", OrgName = "Seva Trust",
+            EventId = eventId, EventDate = dateText ?? date.ToString("dd/MM/yyyy"), EventTitle = title, EventAddress = "Town Hall, Surat", OrgName = "Seva Trust",
             HandlerName = "Nilesh", HandlerAddress = "4 Station Road", HandlerMobile1 = "9800000001", HandlerMobile2 = "", HandlerEmail1 = "nilesh@example.in",
             HandlerEmail2 = "", EventType = "Camp", NoOfMembers = 20, EventCelebrateOrgName = "Rotary", EventCelebrateOrgAddress = "8 Club Road",
             EventCelebrateOrgMobile1 = "9800000002", EventCelebrateOrgMobile2 = "", EventCelebrateOrgEmail1 = "rotary@example.in", EventCelebrateOrgEmail2 = "",
@@ -184,8 +184,9 @@ namespace wcfhumanity.Tests
         {
             string mobileNo = NewMobileNo(), serviceId = NewService();
             var s = SignUp(mobileNo);
-            var badDate = Call("addevent_inside", Inside(mobileNo, s, new { EventId = 0, EventDate = "2026-12-31" }, serviceId));
+            var badDate = Call("addevent_inside", Inside(mobileNo, s, Event("Bad date", DateTime.Today, dateText: "2026-12-31"), serviceId));
             Assert.Equal("error", badDate.First("Status"));
+            Assert.Contains("DateTime", badDate.First("StatusMsg"));
             Assert.Equal("No Records Found.", Call("GetUserEvent", new { s.LoginId, s.SessionId, MobileNo = mobileNo }).First("StatusMsg"));
             Assert.Equal("SessionId Is Invalid.", Call("GetUpCommingEvent", new { s.LoginId, SessionId = "forged" }).First("StatusMsg"));
             Assert.Equal("No Records Found.", Call("GetVideoServiceWise", new { s.LoginId, s.SessionId, ServiceId = serviceId }).First("StatusMsg"));
