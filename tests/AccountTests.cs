@@ -51,8 +51,9 @@ namespace wcfhumanity.Tests
             Assert.Equal("Success", Call("Add_Organization_Save", Organization(mobileNo, serviceId)).First("Status"));
 
             var other = SignUp(NewMobileNo());
-            var users = Call("GetUserInfo_ServiceWise", new { other.LoginId, other.SessionId, MobileNo = mobileNo, ServiceId = serviceId }).Data();
-            var org = Assert.Single(users);
+            var answer = Call("GetUserInfo_ServiceWise", new { other.LoginId, other.SessionId, MobileNo = mobileNo, ServiceId = serviceId });
+            var org = Assert.Single(answer.Data());
+            Assert.Equal(serviceId, answer[0].GetProperty("ServiceDetails")[0].GetProperty("ServiceID").ToString());
             Assert.Equal("Seva Trust", org.GetProperty("OrgName").GetString());
             Assert.Equal(mobileNo, org.GetProperty("MobileNo").GetString());
             Assert.Equal(serviceId, org.GetProperty("ServiceId").ToString());

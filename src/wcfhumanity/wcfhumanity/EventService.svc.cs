@@ -757,6 +757,9 @@ namespace wcfhumanity
 
                         MainRow = new Dictionary<String, Object>();
                         MainRow.Add("responseData", Info);
+                        MainRow.Add("ServiceDetails", ServiceRow);
+                        MainRow.Add("ReferenceDetails", UserRefRow);
+                        MainRow.Add("FamilyDetails", FamilyMemberDetailsRow);
                         MainRow.Add("Status", "success");
                         MainRows.Add(MainRow);
                         s = serializer.Serialize(MainRows);
