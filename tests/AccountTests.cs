@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 using static wcfhumanity.Tests.Host;
@@ -72,9 +71,8 @@ namespace wcfhumanity.Tests
         public void Profile_update_is_read_back_with_its_image()
         {
             string mobileNo = NewMobileNo(), serviceId = NewService();
-            var (loginId, sessionId) = SignUp(mobileNo);
+            var (loginId, sessionId, registartionId) = Member(mobileNo);
             var session = new { LoginId = loginId, SessionId = sessionId, MobileNo = mobileNo };
-            string registartionId = Call("GetProfileInfo", session).Data()[0].GetProperty("RegistartionId").ToString();
 
             var update = Call("UpdateProfileInfo", new
             {
@@ -94,8 +92,7 @@ namespace wcfhumanity.Tests
             Assert.Equal("MSc", info.GetProperty("Qualification").GetString());
             string image = info.GetProperty("ProfileImage").GetString();
             Assert.StartsWith("https://api.donorportal.example/profile-images/" + registartionId + "_", image);
-            string file = Path.Combine(AppContext.BaseDirectory, "../../../../src/wcfhumanity/profile-images", image.Split('/').Last());
-            Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, File.ReadAllBytes(file));
+            Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, SiteFile(image));
 
             Assert.Equal(serviceId, profile[0].GetProperty("ServiceDetails")[0].GetProperty("ServiceID").ToString());
             var reference = profile[0].GetProperty("ReferenceDetails")[0];

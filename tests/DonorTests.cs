@@ -6,14 +6,6 @@ namespace wcfhumanity.Tests
 {
     public class DonorTests
     {
-        // A signed-up user's session and RegistartionId.
-        static (string LoginId, string SessionId, string RegistartionId) Member(string mobileNo)
-        {
-            var s = SignUp(mobileNo);
-            string registartionId = Call("GetProfileInfo", new { s.LoginId, s.SessionId, MobileNo = mobileNo }).Data()[0].GetProperty("RegistartionId").ToString();
-            return (s.LoginId, s.SessionId, registartionId);
-        }
-
         [Fact]
         public void Donor_is_found_by_service_and_in_details()
         {

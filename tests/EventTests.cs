@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using MySqlConnector;
@@ -117,7 +116,7 @@ namespace wcfhumanity.Tests
             var image = Call("EventImageGet", new { s.LoginId, s.SessionId, EventId = eventId }).Data().Single();
             string url = image.GetProperty("EventImageName").GetString();
             Assert.StartsWith("https://api.donorportal.example/event-images/" + eventId + "_", url);
-            Assert.Equal(jpeg, File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "../../../../src/wcfhumanity/event-images", url.Split('/').Last())));
+            Assert.Equal(jpeg, SiteFile(url));
             string imageId = image.GetProperty("EventImageId").ToString();
             Assert.Contains(Call("EventImageAllGet", "{}").Data(), i => i.GetProperty("EventImageId").ToString() == imageId);
 

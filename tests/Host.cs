@@ -53,6 +53,18 @@ namespace wcfhumanity.Tests
             return (login.First("LoginId"), login.First("SessionId"));
         }
 
+        // A signed-up user's session and RegistartionId.
+        public static (string LoginId, string SessionId, string RegistartionId) Member(string mobileNo)
+        {
+            var s = SignUp(mobileNo);
+            string registartionId = Call("GetProfileInfo", new { s.LoginId, s.SessionId, MobileNo = mobileNo }).Data()[0].GetProperty("RegistartionId").ToString();
+            return (s.LoginId, s.SessionId, registartionId);
+        }
+
+        // The bytes of the site file an image URL names (profile-images/ or event-images/).
+        public static byte[] SiteFile(string url) =>
+            System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../src/wcfhumanity", string.Join("/", url.Split('/').TakeLast(2))));
+
         // Adds a service to the catalogue: its ServiceId.
         public static string NewService()
         {
