@@ -15,6 +15,17 @@ namespace wcfhumanity.Tests
             ServiceDetails = new[] { new { ServiceID = serviceId } }
         };
 
+        static object ProfileUpdate(string registartionId, string mobileNo, string loginId, string sessionId, string serviceId) => new
+        {
+            RegistartionId = registartionId, OrgName = "", OrgAddress1 = "", OrgAddress2 = "", OrgEstDate = "", ContactPersonName = "Asha Desai",
+            Address1 = "5 Lake View", Address2 = "Vesu", State = "Gujarat", City = "Surat", Pincode = "395007", EmailId1 = "asha@example.in",
+            EmailId2 = "", ContactNO1 = mobileNo, ContactNO2 = "", DateOfBirth = "01/02/1990", Qualification = "MSc", Gender = "F", Age = "36",
+            ServiceTypeId = 1, ProfileImage = Convert.ToBase64String(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }), LoginId = loginId, SessionId = sessionId,
+            ReferenceName = "Ravi", ReferenceAddress = "9 Park", ReferenceContactNo = "9000000001", EmergencyPersonName = "Mona",
+            EmergencyPersonAddress = "3 Hill", EmergencyContactNo = "9000000002", EmergencyPersonRelationship = "Sister",
+            ServiceDetails = new[] { new { ServiceID = serviceId } }
+        };
+
         [Fact]
         public void Individual_registration_waits_for_its_first_password()
         {
@@ -41,6 +52,12 @@ namespace wcfhumanity.Tests
 
             var wrong = Call("User_login", new { MobileNo = mobileNo, Password = "pass 3" });
             Assert.Equal("Please Check Your Password.", wrong.First("StatusMsg"));
+
+            // Once set, the password changes only in the account's own session.
+            Assert.Equal("SessionId Missing", Call("Change_Password", new { MobileNo = mobileNo, Password = "pass 4", FirstTimePasswordChanged = 1 }).First("StatusMsg"));
+            Assert.Equal("Success", Call("Change_Password", new { MobileNo = mobileNo, Password = "pass 4", FirstTimePasswordChanged = 1,
+                LoginId = login.First("LoginId"), SessionId = login.First("SessionId") }).First("Status"));
+            Assert.Equal("Success", Call("User_login", new { MobileNo = mobileNo, Password = "pass 4" }).First("Status"));
         }
 
         [Fact]
@@ -74,16 +91,7 @@ namespace wcfhumanity.Tests
             var (loginId, sessionId, registartionId) = Member(mobileNo);
             var session = new { LoginId = loginId, SessionId = sessionId, MobileNo = mobileNo };
 
-            var update = Call("UpdateProfileInfo", new
-            {
-                RegistartionId = registartionId, OrgName = "", OrgAddress1 = "", OrgAddress2 = "", OrgEstDate = "", ContactPersonName = "Asha Desai",
-                Address1 = "5 Lake View", Address2 = "Vesu", State = "Gujarat", City = "Surat", Pincode = "395007", EmailId1 = "asha@example.in",
-                EmailId2 = "", ContactNO1 = mobileNo, ContactNO2 = "", DateOfBirth = "01/02/1990", Qualification = "MSc", Gender = "F", Age = "36",
-                ServiceTypeId = 1, ProfileImage = Convert.ToBase64String(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }), LoginId = loginId, SessionId = sessionId,
-                ReferenceName = "Ravi", ReferenceAddress = "9 Park", ReferenceContactNo = "9000000001", EmergencyPersonName = "Mona",
-                EmergencyPersonAddress = "3 Hill", EmergencyContactNo = "9000000002", EmergencyPersonRelationship = "Sister",
-                ServiceDetails = new[] { new { ServiceID = serviceId } }
-            });
+            var update = Call("UpdateProfileInfo", ProfileUpdate(registartionId, mobileNo, loginId, sessionId, serviceId));
             Assert.Equal("Success", update.First("Status"));
 
             var profile = Call("GetProfileInfo", session);
@@ -115,6 +123,10 @@ namespace wcfhumanity.Tests
             var family = Call("GetProfileInfo", new { LoginId = loginId, SessionId = sessionId, MobileNo = mobileNo })[0].GetProperty("FamilyDetails");
             Assert.Equal(new[] { "Kiran:Son", "Raj:Husband" },
                 family.EnumerateArray().Select(f => f.GetProperty("FamilyMemName").GetString() + ":" + f.GetProperty("Relationship").GetString()));
+
+            Assert.Equal("error", Call("AddUserFamilyDetails", new { LoginId = loginId, SessionId = sessionId, MobileNo = mobileNo }).First("Status"));
+            family = Call("GetProfileInfo", new { LoginId = loginId, SessionId = sessionId, MobileNo = mobileNo })[0].GetProperty("FamilyDetails");
+            Assert.Equal(2, family.GetArrayLength());
         }
 
         [Fact]
@@ -136,6 +148,30 @@ namespace wcfhumanity.Tests
             Assert.True(edited.GetProperty("ShareMobileNo").GetBoolean());
             Assert.False(edited.GetProperty("ShareEmailId").GetBoolean());
             Assert.True(edited.GetProperty("ShareOtherContactDetailConfirm").GetBoolean());
+        }
+
+        [Fact]
+        public void Another_members_records_are_refused()
+        {
+            string mine = NewMobileNo(), theirs = NewMobileNo();
+            var (loginId, sessionId) = SignUp(mine);
+            var them = Member(theirs);
+            Call("AddUserPolicy", new { MobileNo = theirs });
+            string Refusal(string op, object request) => Call(op, request).First("StatusMsg");
+
+            var onTheirs = new { LoginId = loginId, SessionId = sessionId, MobileNo = theirs };
+            Assert.Equal("SessionId Is Invalid.", Refusal("GetProfileInfo", onTheirs));
+            Assert.Equal("SessionId Is Invalid.", Refusal("GetUserPolicySetting", onTheirs));
+            Assert.Equal("SessionId Is Invalid.", Refusal("AddUserFamilyDetails", new { LoginId = loginId, SessionId = sessionId, MobileNo = theirs,
+                FamilyDetails = new[] { new { MemName = "Kiran", MemRelation = "Son" } } }));
+            Assert.Equal("SessionId Is Invalid.", Refusal("EditUserPolicySetting", new { MobileNo = theirs, ShareMobileNo = true, ShareEmailId = true,
+                ShareOtherContactDetail = true, ShareMobileNoConfirm = true, ShareEmailIdConfirm = true, ShareOtherContactDetailConfirm = true, LoginId = loginId, SessionId = sessionId }));
+            Assert.Equal("SessionId Is Invalid.", Refusal("UpdateProfileInfo", ProfileUpdate(them.RegistartionId, theirs, loginId, sessionId, "1")));
+
+            var own = Call("GetProfileInfo", new { them.LoginId, them.SessionId, MobileNo = theirs });
+            Assert.Equal("Asha Patel", own.Data()[0].GetProperty("ContactPersonName").GetString());
+            Assert.Equal(0, own[0].GetProperty("FamilyDetails").GetArrayLength());
+            Assert.False(Call("GetUserPolicySetting", new { them.LoginId, them.SessionId, MobileNo = theirs }).Data()[0].GetProperty("ShareMobileNo").GetBoolean());
         }
 
         [Fact]

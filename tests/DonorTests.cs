@@ -33,12 +33,12 @@ namespace wcfhumanity.Tests
         {
             string serviceId = NewService(), mobileNo = NewMobileNo();
             var m = Member(mobileNo);
-            var request = new { BloodRequestId = 0, m.RegistartionId, ServiceId = serviceId, Remarks = "O- needed at Civil Hospital", m.LoginId, m.SessionId };
+            var request = new { BloodRequestId = 0, m.RegistartionId, ServiceId = serviceId, Remarks = "O- needed \"urgently\" at Civil Hospital", m.LoginId, m.SessionId };
             Assert.Equal("Success", Call("Add_Blood_Request_Save", request).First("Status"));
 
             var listed = Call("Total_Blood_Request_ServiceId", new { m.LoginId, m.SessionId, ServiceId = serviceId }).Data().Single();
             Assert.Equal(m.RegistartionId, listed.GetProperty("RegistrationId").GetString());
-            Assert.Equal("O- needed at Civil Hospital", listed.GetProperty("Remarks").GetString());
+            Assert.Equal("O- needed \"urgently\" at Civil Hospital", listed.GetProperty("Remarks").GetString());
             Assert.Equal(mobileNo, listed.GetProperty("ContactNO1").GetString());
             string id = listed.GetProperty("BloodRequestId").GetString();
 

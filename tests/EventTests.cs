@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using MySqlConnector;
 using Xunit;
 using static wcfhumanity.Tests.Host;
@@ -36,7 +37,7 @@ namespace wcfhumanity.Tests
         {
             string mobileNo = NewMobileNo(), serviceId = NewService(), otherService = NewService();
             var s = SignUp(mobileNo);
-            string title = "Camp " + mobileNo;
+            string title = "Camp \"" + mobileNo + "\" at St. Mary's";
             Assert.Equal("Success", Call("addevent_inside", Inside(mobileNo, s, Event(title, DateTime.Today.AddDays(10)), serviceId, "Hospital")).First("Status"));
             var listed = UserEvents(mobileNo, s);
             string eventId = EventIdOf(listed, title);
@@ -59,10 +60,10 @@ namespace wcfhumanity.Tests
         {
             string mobileNo = NewMobileNo(), serviceId = NewService();
             var s = SignUp(mobileNo);
-            Call("addevent_inside", Inside(mobileNo, s, Event("Past " + mobileNo, DateTime.Today.AddDays(-3)), serviceId));
-            Call("addevent_inside", Inside(mobileNo, s, Event("Next " + mobileNo, DateTime.Today.AddDays(3)), serviceId));
+            Call("addevent_inside", Inside(mobileNo, s, Event("Past \"" + mobileNo + "\"", DateTime.Today.AddDays(-3)), serviceId));
+            Call("addevent_inside", Inside(mobileNo, s, Event("Next \"" + mobileNo + "\"", DateTime.Today.AddDays(3)), serviceId));
             var mine = UserEvents(mobileNo, s);
-            string past = EventIdOf(mine, "Past " + mobileNo), next = EventIdOf(mine, "Next " + mobileNo);
+            string past = EventIdOf(mine, "Past \"" + mobileNo + "\""), next = EventIdOf(mine, "Next \"" + mobileNo + "\"");
 
             string[] Ids(string op, object request) => Call(op, request).Data().Select(e => e.GetProperty("EventId").ToString()).ToArray();
             var session = new { s.LoginId, s.SessionId, ServiceId = serviceId };
@@ -110,17 +111,19 @@ namespace wcfhumanity.Tests
             var s = SignUp(mobileNo);
             Call("addevent_inside", Inside(mobileNo, s, Event("Photo " + mobileNo, DateTime.Today), serviceId));
             string eventId = EventIdOf(UserEvents(mobileNo, s), "Photo " + mobileNo);
-            byte[] jpeg = { 0xFF, 0xD8, 0x01, 0xFF, 0xD9 };
+            byte[] jpeg = { 0xFF, 0xD8, 0x01, 0xFF, 0xD9 }, second = { 0xFF, 0xD8, 0x02, 0xFF, 0xD9 };
             Assert.Equal("Success", Call("EventImageUpload", new { EventId = eventId, EventImage = Convert.ToBase64String(jpeg), s.LoginId, s.SessionId }).First("Status"));
+            Assert.Equal("Success", Call("EventImageUpload", new { EventId = eventId, EventImage = Convert.ToBase64String(second), s.LoginId, s.SessionId }).First("Status"));
 
-            var image = Call("EventImageGet", new { s.LoginId, s.SessionId, EventId = eventId }).Data().Single();
-            string url = image.GetProperty("EventImageName").GetString();
-            Assert.StartsWith("https://api.donorportal.example/event-images/" + eventId + "_", url);
-            Assert.Equal(jpeg, SiteFile(url));
-            string imageId = image.GetProperty("EventImageId").ToString();
+            var images = Call("EventImageGet", new { s.LoginId, s.SessionId, EventId = eventId }).Data();
+            string[] urls = images.Select(i => i.GetProperty("EventImageName").GetString()).ToArray();
+            Assert.All(urls, url => Assert.StartsWith("https://api.donorportal.example/event-images/" + eventId + "_", url));
+            Assert.Equal(new[] { jpeg, second }, urls.Select(SiteFile));
+            string imageId = images[0].GetProperty("EventImageId").ToString();
             Assert.Contains(Call("EventImageAllGet", "{}").Data(), i => i.GetProperty("EventImageId").ToString() == imageId);
 
-            Assert.Equal("Success", Call("EventImageDelete", new { EventImageId = imageId, s.LoginId, s.SessionId }).First("Status"));
+            foreach (var image in images)
+                Assert.Equal("Success", Call("EventImageDelete", new { EventImageId = image.GetProperty("EventImageId").ToString(), s.LoginId, s.SessionId }).First("Status"));
             Assert.Equal("No Records Found.", Call("EventImageGet", new { s.LoginId, s.SessionId, EventId = eventId }).First("StatusMsg"));
         }
 
@@ -128,15 +131,22 @@ namespace wcfhumanity.Tests
         public void Registration_with_a_first_event_saves_both()
         {
             string serviceId = NewService(), person = NewMobileNo(), org = NewMobileNo();
-            var first = Event("First " + person, DateTime.Today.AddDays(7));
-            var ind = Call("addeventind_outside", new
+            object Person(string mobileNo, object ev, string beneficial) => new
             {
                 RegistartionId = 0, ContactPersonName = "Asha Patel", Address1 = "12 Ring Road", Address2 = "Adajan", State = "Gujarat", City = "Surat",
-                Pincode = "395009", EmailId1 = "asha@example.in", EmailId2 = "", ContactNO1 = person, ContactNO2 = "", DateOfBirth = "01/02/1990",
+                Pincode = "395009", EmailId1 = "asha@example.in", EmailId2 = "", ContactNO1 = mobileNo, ContactNO2 = "", DateOfBirth = "01/02/1990",
                 Qualification = "BSc", Gender = "F", Age = "35",
-                ServiceDetails = new[] { new { ServiceID = serviceId } }, EventData = first, BeneficialDetails = new[] { new { BeneficialName = "Clinic " + person } }
-            });
+                ServiceDetails = new[] { new { ServiceID = serviceId } }, EventData = ev, BeneficialDetails = new[] { new { BeneficialName = beneficial } }
+            };
+            var ind = Call("addeventind_outside", Person(person, Event("First " + person, DateTime.Today.AddDays(7)), "Children's \"Clinic\" " + person));
             Assert.Equal("Success", ind.First("Status"));
+
+            // An individual's event may leave out the second handler and celebrating organization contacts.
+            string bare = NewMobileNo();
+            var bareEvent = JsonSerializer.SerializeToNode(Event("Bare " + bare, DateTime.Today.AddDays(7))).AsObject();
+            foreach (string optional in new[] { "HandlerMobile2", "HandlerEmail2", "EventCelebrateOrgMobile2", "EventCelebrateOrgEmail2" })
+                bareEvent.Remove(optional);
+            Assert.Equal("Success", Call("addeventind_outside", Person(bare, bareEvent, "Ward " + bare)).First("Status"));
             var orgAnswer = Call("addeventorganization_outside", new
             {
                 RegistartionId = 0, OrgName = "Seva Trust", OrgAddress1 = "1 Main Road", OrgAddress2 = "Athwa", OrgEstDate = "15/08/1998",
@@ -149,13 +159,36 @@ namespace wcfhumanity.Tests
 
             var events = Call("GetAllEvent", "{}").Data();
             string personEvent = EventIdOf(events, "First " + person), orgEvent = EventIdOf(events, "First " + org);
+            EventIdOf(events, "Bare " + bare);
             var beneficials = Call("GetAllBeneficial", "{}").Data();
-            Assert.Contains(beneficials, b => b.GetProperty("BeneficialName").GetString() == "Clinic " + person && b.GetProperty("EventId").ToString() == personEvent);
+            Assert.Contains(beneficials, b => b.GetProperty("BeneficialName").GetString() == "Children's \"Clinic\" " + person && b.GetProperty("EventId").ToString() == personEvent);
             Assert.Contains(beneficials, b => b.GetProperty("BeneficialName").GetString() == "Shelter " + org && b.GetProperty("EventId").ToString() == orgEvent);
 
             var other = SignUp(NewMobileNo());
             var offering = Call("GetUserInfo_ServiceWise", new { other.LoginId, other.SessionId, MobileNo = org, ServiceId = serviceId }).Data();
-            Assert.Equal(new[] { person, org }, offering.Select(u => u.GetProperty("MobileNo").GetString()).OrderBy(m => m == org));
+            Assert.Equal(new[] { person, bare, org }, offering.Select(u => u.GetProperty("MobileNo").GetString()).OrderBy(m => m == org));
+        }
+
+        [Fact]
+        public void Another_members_event_is_left_alone()
+        {
+            string mine = NewMobileNo(), theirs = NewMobileNo(), serviceId = NewService();
+            var me = SignUp(mine);
+            var them = SignUp(theirs);
+            Call("addevent_inside", Inside(theirs, them, Event("Theirs " + theirs, DateTime.Today.AddDays(4)), serviceId));
+            long eventId = long.Parse(EventIdOf(UserEvents(theirs, them), "Theirs " + theirs));
+            string Refusal(string op, object request) => Call(op, request).First("StatusMsg");
+
+            Assert.Equal("LoginId Is Missing", Refusal("addevent_inside", new { MobileNo = theirs, EventData = Event("Unsigned", DateTime.Today) }));
+            Assert.Equal("SessionId Is Invalid.", Refusal("addevent_inside", Inside(theirs, me, Event("Forged", DateTime.Today), serviceId)));
+            Assert.Equal("SessionId Is Invalid.", Refusal("GetUserEvent", new { me.LoginId, me.SessionId, MobileNo = theirs }));
+            Assert.Equal("SessionId Is Invalid.", Refusal("EditUserEvent", Inside(theirs, me, Event("Taken", DateTime.Today, eventId), serviceId)));
+            Assert.Equal("Event Not Created.", Refusal("addevent_inside", Inside(mine, me, Event("Taken", DateTime.Today, eventId), serviceId)));
+            Assert.Equal("Event Not Updated.", Refusal("EditUserEvent", Inside(mine, me, Event("Taken", DateTime.Today, eventId), serviceId)));
+            Assert.Equal("No Records Found.", Refusal("DeleteUserEvent", new { me.LoginId, me.SessionId, EventId = eventId }));
+
+            Assert.Equal("Theirs " + theirs, UserEvents(theirs, them).Single().GetProperty("EventTitle").GetString());
+            Assert.Equal("No Records Found.", Refusal("GetUserEvent", new { me.LoginId, me.SessionId, MobileNo = mine }));
         }
 
         [Fact]

@@ -65,11 +65,14 @@ namespace wcfhumanity.Tests
         public static byte[] SiteFile(string url) =>
             System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../src/wcfhumanity", string.Join("/", url.Split('/').TakeLast(2))));
 
+        // A member's session, which the catalogue's changes ask for.
+        public static readonly Lazy<(string LoginId, string SessionId)> Editor = new Lazy<(string LoginId, string SessionId)>(() => SignUp(NewMobileNo()));
+
         // Adds a service to the catalogue: its ServiceId.
         public static string NewService()
         {
             string name = "Service " + NewMobileNo();
-            Call("AddService", new { ServiceID = 0, ServiceName = name, ServiceNameGuj = "g" });
+            Call("AddService", new { ServiceID = 0, ServiceName = name, ServiceNameGuj = "g", Editor.Value.LoginId, Editor.Value.SessionId });
             return Call("GetAllService", "{}").Data().Single(r => r.GetProperty("ServiceName").GetString() == name).GetProperty("ServiceId").ToString();
         }
 

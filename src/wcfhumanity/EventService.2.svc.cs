@@ -96,7 +96,7 @@ namespace wcfhumanity
                         result1.Add("Status", "success");
                         resultparent1.Add(result1);
                         strResult = serializer.Serialize(resultparent1);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
 
                     }
                     else
@@ -145,10 +145,9 @@ namespace wcfhumanity
                 string DonorId = Convert.ToString(dt.Rows[0]["LoginId"]);
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
-                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(DonorId))
+                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(DonorId) && DonorId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                 {
                     Int64 Id = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo));
-                    SqlHelper.ExecuteNonQuery(connString, "SP_User_FamilyDetails_delete_By_Login", Id);
                     if (ds.Tables[1].Rows.Count > 0)
                     {
                         DataTable dtInsert = ds.Tables[1];
@@ -161,6 +160,7 @@ namespace wcfhumanity
                         {
                             throw new Exception("Family Member Relationship is Missing");
                         }
+                        SqlHelper.ExecuteNonQuery(connString, "SP_User_FamilyDetails_delete_By_Login", Id);
                         foreach (DataRow dr in dtInsert.Rows)
                         {
                             SqlHelper.ExecuteNonQuery(connString, "SP_User_FamilyDetails_Save", Id, dr["MemName"].ToString(), dr["MemRelation"].ToString());
@@ -231,7 +231,7 @@ namespace wcfhumanity
                         if (EventImage.Trim().Length > 0)
                         {
                             imageBytes = Convert.FromBase64String(EventImage);
-                            string unique_id = System.DateTime.Now.ToString("dd/MM/yyyyhh/mm").Replace("/", "").Replace("-", "");
+                            string unique_id = System.Guid.NewGuid().ToString("N");
                             imgname = EventId.ToString() + "_" + unique_id + ".jpg";
                             File.WriteAllBytes(HttpRuntime.AppDomainAppPath + "event-images/" + imgname + "", imageBytes);
                             SqlHelper.ExecuteNonQuery(connString, "SP_Event_Image_Upload", EventId, imgname);
@@ -545,7 +545,7 @@ namespace wcfhumanity
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
                 string loginId = Convert.ToString(dt.Rows[0]["LoginId"]);
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
-                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(loginId))
+                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(loginId) && loginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                 {
                     DataSet DSInsert = SqlHelper.ExecuteDataset(connString, "SP_User_Policy_Get", MobileNo);
                     DataTable dtInsert = DSInsert.Tables[0];
@@ -629,7 +629,7 @@ namespace wcfhumanity
                         result1.Add("Status", "success");
                         resultparent1.Add(result1);
                         strResult = serializer.Serialize(resultparent1);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
 
                     }
                     else
@@ -713,7 +713,7 @@ namespace wcfhumanity
                     DateTime UpdateDateTime = System.DateTime.Now;
                     string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
                     string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
-                    if (sessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId))
+                    if (sessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                     {
                         SqlHelper.ExecuteNonQuery(connString, "SP_User_Policy_Edit", MobileNo, ShareMobileNo, ShareEmailId, ShareOtherContactDetail,
                            ShareMobileNoConfirm, ShareEmailIdConfirm, ShareOtherContactDetailConfirm, UpdateDateTime);

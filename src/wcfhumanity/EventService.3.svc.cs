@@ -77,7 +77,7 @@ namespace wcfhumanity
                         myDictionary.Add("Status", "success");
                         myList.Add(myDictionary);
                         strResult = serializer.Serialize(myList);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
                     }
 
                     else
@@ -174,7 +174,7 @@ namespace wcfhumanity
                         myDictionary.Add("Status", "success");
                         myList.Add(myDictionary);
                         strResult = serializer.Serialize(myList);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
                     }
 
                     else
@@ -351,7 +351,7 @@ namespace wcfhumanity
                         myDictionary.Add("Status", "success");
                         myList.Add(myDictionary);
                         strResult = serializer.Serialize(myList);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
                     }
 
                     else
@@ -610,7 +610,7 @@ namespace wcfhumanity
                         myDictionary.Add("Status", "success");
                         myList.Add(myDictionary);
                         strResult = serializer.Serialize(myList);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
                     }
 
                     else
@@ -730,7 +730,7 @@ namespace wcfhumanity
                         myDictionary.Add("Status", "success");
                         myList.Add(myDictionary);
                         strResult = serializer.Serialize(myList);
-                        strResult = strResult.Replace("\\", "");
+                        strResult = strResult.Replace("\\u0026", "&");
                     }
 
                     else

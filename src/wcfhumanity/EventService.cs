@@ -319,17 +319,17 @@ namespace wcfhumanity
                             string HandlerName = Convert.ToString(dt.Rows[0]["HandlerName"]);
                             string HandlerAddress = Convert.ToString(dt.Rows[0]["HandlerAddress"]);
                             string HandlerMobile1 = Convert.ToString(dt.Rows[0]["HandlerMobile1"]);
-                            string HandlerMobile2 = Convert.ToString(dt.Rows[0]["HandlerMobile2"]);
+                            string HandlerMobile2 = dt.Columns.Contains("HandlerMobile2") ? Convert.ToString(dt.Rows[0]["HandlerMobile2"]) : "";
                             string HandlerEmail1 = Convert.ToString(dt.Rows[0]["HandlerEmail1"]);
-                            string HandlerEmail2 = Convert.ToString(dt.Rows[0]["HandlerEmail2"]);
+                            string HandlerEmail2 = dt.Columns.Contains("HandlerEmail2") ? Convert.ToString(dt.Rows[0]["HandlerEmail2"]) : "";
                             string EventType = Convert.ToString(dt.Rows[0]["EventType"]);
                             int NoOfMembers = Convert.ToInt32(dt.Rows[0]["NoOfMembers"]);
                             string EventCelebrateOrgName = Convert.ToString(dt.Rows[0]["EventCelebrateOrgName"]);
                             string EventCelebrateOrgAddress = Convert.ToString(dt.Rows[0]["EventCelebrateOrgAddress"]);
                             string EventCelebrateOrgMobile1 = Convert.ToString(dt.Rows[0]["EventCelebrateOrgMobile1"]);
-                            string EventCelebrateOrgMobile2 = Convert.ToString(dt.Rows[0]["EventCelebrateOrgMobile2"]);
+                            string EventCelebrateOrgMobile2 = dt.Columns.Contains("EventCelebrateOrgMobile2") ? Convert.ToString(dt.Rows[0]["EventCelebrateOrgMobile2"]) : "";
                             string EventCelebrateOrgEmail1 = Convert.ToString(dt.Rows[0]["EventCelebrateOrgEmail1"]);
-                            string EventCelebrateOrgEmail2 = Convert.ToString(dt.Rows[0]["EventCelebrateOrgEmail2"]);
+                            string EventCelebrateOrgEmail2 = dt.Columns.Contains("EventCelebrateOrgEmail2") ? Convert.ToString(dt.Rows[0]["EventCelebrateOrgEmail2"]) : "";
                             string EventDetails = Convert.ToString(dt.Rows[0]["EventDetails"]);
 
                             string[] p1 = { "@EventId", "@LoginId","@EventDate", "@EventTitle", "@EventAddress", "@OrgName", "@HandlerName", "@HandlerAddress", "@HandlerMobile1", "@HandlerMobile2", "@HandlerEmail1", "@HandlerEmail2", "@EventType", "@NoOfMembers", "@EventCelebrateOrgName", "@EventCelebrateOrgAddress", "@EventCelebrateOrgMobile1", "@EventCelebrateOrgMobile2", "@EventCelebrateOrgEmail1", "@EventCelebrateOrgEmail2", "@EventDetails" };
@@ -432,7 +432,7 @@ namespace wcfhumanity
                     Response.Add("Status", "success");
                     ResponseList.Add(Response);
                     responseData = serializer.Serialize(ResponseList);
-                    responseData = responseData.Replace("\\", "");
+                    responseData = responseData.Replace("\\u0026", "&");
                 }
                 else
                 {

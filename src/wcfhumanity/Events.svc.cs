@@ -96,7 +96,7 @@ namespace wcfhumanity
                         Status.Add("Status", "success");
                         response.Add(Status);
                         sResponse = serializer.Serialize(response);
-                        sResponse = sResponse.Replace("\\", "");
+                        sResponse = sResponse.Replace("\\u0026", "&");
                     }
                     else
                     {
@@ -195,7 +195,7 @@ namespace wcfhumanity
                         Status.Add("Status", "success");
                         response.Add(Status);
                         sResponse = serializer.Serialize(response);
-                        sResponse = sResponse.Replace("\\", "");
+                        sResponse = sResponse.Replace("\\u0026", "&");
                     }
                     else
                     {
@@ -257,7 +257,7 @@ namespace wcfhumanity
                     string sMobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
 
                     //Active SessionId Validation.
-                    if (sSessionId.ToString() == Helper.Generate_N_Validate_Session(sUserId))
+                    if (sSessionId.ToString() == Helper.Generate_N_Validate_Session(sUserId) && sUserId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", sMobileNo)))
                     {
                         DataTable LoginIdTable = SqlHelper.ExecuteDataset(connString, "SP_Get_LoginInfo_By_MobileNo",sMobileNo).Tables[0];
                         if (LoginIdTable.Rows.Count > 0)
@@ -462,7 +462,7 @@ namespace wcfhumanity
                             Status.Add("Status", "success");
                             response.Add(Status);
                             sResponse = serializer.Serialize(response);
-                            sResponse = sResponse.Replace("\\", "");
+                            sResponse = sResponse.Replace("\\u0026", "&");
                         }
                         else
                         {
@@ -598,7 +598,7 @@ namespace wcfhumanity
                     long ServiceTypeId = Convert.ToInt64(dt.Rows[0]["ServiceTypeId"]);
                     string ProfileImage = Convert.ToString(dt.Rows[0]["ProfileImage"]);
                     string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
-                    if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
+                    if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_RegistartionId", RegistartionId)))
                     {
                         string sFileName = "";
                         byte[] imageBytes = null;
@@ -732,7 +732,7 @@ namespace wcfhumanity
                             Status.Add("Status", "success");
                             response.Add(Status);
                             sResponse = serializer.Serialize(response);
-                            sResponse = sResponse.Replace("\\", "");
+                            sResponse = sResponse.Replace("\\u0026", "&");
                         }
                         else
                         {

@@ -357,6 +357,14 @@ namespace wcfhumanity
                     String Password = Convert.ToString(dtusedetail.Rows[0]["Password"]).Trim();
                     Byte FirstTimePasswordChanged = Convert.ToByte(dtusedetail.Rows[0]["FirstTimePasswordChanged"]);
 
+                    //A password already set is changed only in that account's own session.
+                    DataSet dsUser = SqlHelper.ExecuteDataset(connString, CommandType.StoredProcedure, "SP_valid_user_check", SqlHelper.Set_SQL_Parameters(new String[] { "@ContactNO1" }, new object[] { MobileNo }).ToArray());
+                    if (dsUser.Tables[0].Rows.Count > 0 && Convert.ToString(dsUser.Tables[0].Rows[0].ItemArray[1]) == "True")
+                    {
+                        if (!dtusedetail.Columns.Contains("SessionId")) throw new Exception("SessionId Missing");
+                        if (Convert.ToString(dtusedetail.Rows[0]["SessionId"]) != Helper.Generate_N_Validate_Session(Convert.ToString(dsUser.Tables[0].Rows[0].ItemArray[0]))) throw new Exception("SessionId Is Invalid.");
+                    }
+
                     Password = Helper.protectString(Password);
 
 

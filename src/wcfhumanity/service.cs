@@ -35,6 +35,16 @@ namespace wcfhumanity
                         throw new Exception("MobileNo is Missing");
                     }
 
+                    if (!dtAddEvent_Inside.Columns.Contains("LoginId"))
+                    {
+                        throw new Exception("LoginId Is Missing");
+                    }
+
+                    if (!dtAddEvent_Inside.Columns.Contains("SessionId"))
+                    {
+                        throw new Exception("SessionId Missing");
+                    }
+
                     string MobileNo = Convert.ToString(dtAddEvent_Inside.Rows[0]["MobileNo"]);
 
                     string[] paramName1;
@@ -47,6 +57,10 @@ namespace wcfhumanity
                     sqlParameters1 = SqlHelper.Set_SQL_Parameters(paramName1, paramValue1);
 
                     long LoginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "SP_Get_LoginId_By_MobileNo", sqlParameters1.ToArray()));
+                    if (Convert.ToString(dtAddEvent_Inside.Rows[0]["SessionId"]) != Helper.Generate_N_Validate_Session(Convert.ToString(dtAddEvent_Inside.Rows[0]["LoginId"])) || Convert.ToString(LoginId) != Convert.ToString(dtAddEvent_Inside.Rows[0]["LoginId"]))
+                    {
+                        throw new Exception("SessionId Is Invalid.");
+                    }
                     if (LoginId > 0)
                     {
                         if (reqData.Tables[1].Rows.Count > 0)
@@ -214,6 +228,10 @@ namespace wcfhumanity
                                     }
                                 }
                             }
+                            else
+                            {
+                                throw new Exception("Event Not Created.");
+                            }
 
                         }
                         else
@@ -281,7 +299,7 @@ namespace wcfhumanity
                 }
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
                 string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
-                if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
+                if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                 {
                     long loginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo));
 
@@ -433,7 +451,7 @@ namespace wcfhumanity
                         responseDetail.Add("Status", "success");
                         responseDetails.Add(responseDetail);
                         response = serializer.Serialize(responseDetails);
-                        response = response.Replace("\\", "");
+                        response = response.Replace("\\u0026", "&");
                     }
                     else
                     {
@@ -489,7 +507,7 @@ namespace wcfhumanity
                     string MobileNo = Convert.ToString(dtEditEvent_Inside.Rows[0]["MobileNo"]);
                     string LoginId = Convert.ToString(dtEditEvent_Inside.Rows[0]["LoginId"]);
 
-                    if (Convert.ToString(dtEditEvent_Inside.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
+                    if (Convert.ToString(dtEditEvent_Inside.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                     {
                         string[] paramName1;
                         object[] paramValue1;
@@ -672,6 +690,10 @@ namespace wcfhumanity
                                         }
                                     }
                                 }
+                                else
+                                {
+                                    throw new Exception("Event Not Updated.");
+                                }
 
                             }
                             else
@@ -745,7 +767,7 @@ namespace wcfhumanity
                 string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
                 if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                 {
-                    long result = SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Event_By_EventID", Convert.ToInt64(EventId));
+                    long result = SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Event_By_EventID", Convert.ToInt64(EventId), Convert.ToInt64(LoginId));
 
                     if (result > 0)
                     {

@@ -359,7 +359,7 @@ BEGIN
     WHERE p.MobileNo = MobileNo;
 END //
 
--- Events: EventId 0 adds, another updates; answers the event's id.
+-- Events: EventId 0 adds, another updates the login's own event; answers the event's id (none when the login doesn't own it).
 CREATE OR REPLACE PROCEDURE EventMaster_Save(IN EventId BIGINT, IN LoginId BIGINT, IN EventDate DATETIME, IN EventTitle VARCHAR(300),
     IN EventAddress VARCHAR(500), IN OrgName VARCHAR(200), IN HandlerName VARCHAR(200), IN HandlerAddress VARCHAR(500),
     IN HandlerMobile1 VARCHAR(20), IN HandlerMobile2 VARCHAR(20), IN HandlerEmail1 VARCHAR(200), IN HandlerEmail2 VARCHAR(200),
@@ -382,8 +382,8 @@ BEGIN
             e.NoOfMembers = NoOfMembers, e.EventCelebrateOrgName = EventCelebrateOrgName, e.EventCelebrateOrgAddress = EventCelebrateOrgAddress,
             e.EventCelebrateOrgMobile1 = EventCelebrateOrgMobile1, e.EventCelebrateOrgMobile2 = EventCelebrateOrgMobile2,
             e.EventCelebrateOrgEmail1 = EventCelebrateOrgEmail1, e.EventCelebrateOrgEmail2 = EventCelebrateOrgEmail2, e.EventDetails = EventDetails
-        WHERE e.EventId = EventId;
-        SELECT EventId;
+        WHERE e.EventId = EventId AND e.LoginId = LoginId;
+        SELECT e.EventId FROM EventMaster e WHERE e.EventId = EventId AND e.LoginId = LoginId;
     END IF;
 END //
 
@@ -407,13 +407,13 @@ BEGIN
     DELETE b FROM EventBeneficial b WHERE b.EventId = EventId;
 END //
 
--- The event itself goes last: its affected rows tell whether the event was there.
-CREATE OR REPLACE PROCEDURE SP_Delete_Event_By_EventID(IN EventId BIGINT)
+-- The event itself goes last: its affected rows tell whether the login's event was there.
+CREATE OR REPLACE PROCEDURE SP_Delete_Event_By_EventID(IN EventId BIGINT, IN LoginId BIGINT)
 BEGIN
-    DELETE es FROM EventService es WHERE es.EventId = EventId;
-    DELETE b FROM EventBeneficial b WHERE b.EventId = EventId;
-    DELETE i FROM EventImage i WHERE i.EventId = EventId;
-    DELETE e FROM EventMaster e WHERE e.EventId = EventId;
+    DELETE es FROM EventService es JOIN EventMaster e ON e.EventId = es.EventId WHERE es.EventId = EventId AND e.LoginId = LoginId;
+    DELETE b FROM EventBeneficial b JOIN EventMaster e ON e.EventId = b.EventId WHERE b.EventId = EventId AND e.LoginId = LoginId;
+    DELETE i FROM EventImage i JOIN EventMaster e ON e.EventId = i.EventId WHERE i.EventId = EventId AND e.LoginId = LoginId;
+    DELETE e FROM EventMaster e WHERE e.EventId = EventId AND e.LoginId = LoginId;
 END //
 
 CREATE OR REPLACE PROCEDURE SP_Event_View_By_LoginID(IN LoginId BIGINT)

@@ -100,7 +100,7 @@ namespace wcfhumanity
                     MainRow.Add("Status", "success");
                     MainRows.Add(MainRow);
                     s = serializer.Serialize(MainRows);
-                    s = s.Replace("\\", "");
+                    s = s.Replace("\\u0026", "&");
                 }
                 else
                 {
@@ -233,7 +233,7 @@ namespace wcfhumanity
                             MainRow.Add("Status", "success");
                             MainRows.Add(MainRow);
                             s = serializer.Serialize(MainRows);
-                            s = s.Replace("\\", "");
+                            s = s.Replace("\\u0026", "&");
                         }
                         else
                         {
@@ -290,6 +290,19 @@ namespace wcfhumanity
                     if (!dtMain.Columns.Contains("ServiceNameGuj"))
                     {
                         throw new Exception("Service Name Gujarati Missing");
+                    }
+
+                    if (!dtMain.Columns.Contains("LoginId"))
+                    {
+                        throw new Exception("LoginId Is Missing");
+                    }
+                    if (!dtMain.Columns.Contains("SessionId"))
+                    {
+                        throw new Exception("SessionId Missing");
+                    }
+                    if (Convert.ToString(dtMain.Rows[0]["SessionId"]) != Helper.Generate_N_Validate_Session(Convert.ToString(dtMain.Rows[0]["LoginId"])))
+                    {
+                        throw new Exception("SessionId Is Invalid.");
                     }
 
 
@@ -361,6 +374,19 @@ namespace wcfhumanity
                         throw new Exception("Service Name Gujarati Missing");
                     }
 
+                    if (!dtMain.Columns.Contains("LoginId"))
+                    {
+                        throw new Exception("LoginId Is Missing");
+                    }
+                    if (!dtMain.Columns.Contains("SessionId"))
+                    {
+                        throw new Exception("SessionId Missing");
+                    }
+                    if (Convert.ToString(dtMain.Rows[0]["SessionId"]) != Helper.Generate_N_Validate_Session(Convert.ToString(dtMain.Rows[0]["LoginId"])))
+                    {
+                        throw new Exception("SessionId Is Invalid.");
+                    }
+
 
                     string mServiceName = Convert.ToString(dtMain.Rows[0]["ServiceName"]);
                     string mServiceNameGuj = Convert.ToString(dtMain.Rows[0]["ServiceNameGuj"]);
@@ -415,6 +441,19 @@ namespace wcfhumanity
                     if (!dtMain.Columns.Contains("ServiceID"))
                     {
                         throw new Exception("Service ID Missing");
+                    }
+
+                    if (!dtMain.Columns.Contains("LoginId"))
+                    {
+                        throw new Exception("LoginId Is Missing");
+                    }
+                    if (!dtMain.Columns.Contains("SessionId"))
+                    {
+                        throw new Exception("SessionId Missing");
+                    }
+                    if (Convert.ToString(dtMain.Rows[0]["SessionId"]) != Helper.Generate_N_Validate_Session(Convert.ToString(dtMain.Rows[0]["LoginId"])))
+                    {
+                        throw new Exception("SessionId Is Invalid.");
                     }
 
                     Int64 mServiceId = Convert.ToInt64(dtMain.Rows[0]["ServiceID"]);
@@ -763,7 +802,7 @@ namespace wcfhumanity
                         MainRow.Add("Status", "success");
                         MainRows.Add(MainRow);
                         s = serializer.Serialize(MainRows);
-                        s = s.Replace("\\", "");
+                        s = s.Replace("\\u0026", "&");
                         
                                                                        
                     }
