@@ -145,9 +145,13 @@ namespace wcfhumanity
                 string DonorId = Convert.ToString(dt.Rows[0]["LoginId"]);
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
-                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(DonorId) && DonorId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
+                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(DonorId))
                 {
                     Int64 Id = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo));
+                    if (Convert.ToString(Id) != DonorId)
+                    {
+                        throw new Exception("SessionId Is Invalid.");
+                    }
                     if (ds.Tables[1].Rows.Count > 0)
                     {
                         DataTable dtInsert = ds.Tables[1];

@@ -299,9 +299,13 @@ namespace wcfhumanity
                 }
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
                 string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
-                if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
+                if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                 {
                     long loginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo));
+                    if (Convert.ToString(loginId) != LoginId)
+                    {
+                        throw new Exception("SessionId Is Invalid.");
+                    }
 
                     DataSet users = SqlHelper.ExecuteDataset(connString, "SP_Event_View_By_LoginID", Convert.ToInt64(loginId));
                     DataTable dtProgramLiofVendor = users.Tables[0];
@@ -507,7 +511,7 @@ namespace wcfhumanity
                     string MobileNo = Convert.ToString(dtEditEvent_Inside.Rows[0]["MobileNo"]);
                     string LoginId = Convert.ToString(dtEditEvent_Inside.Rows[0]["LoginId"]);
 
-                    if (Convert.ToString(dtEditEvent_Inside.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId) && LoginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
+                    if (Convert.ToString(dtEditEvent_Inside.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                     {
                         string[] paramName1;
                         object[] paramValue1;
@@ -519,6 +523,10 @@ namespace wcfhumanity
                         sqlParameters1 = SqlHelper.Set_SQL_Parameters(paramName1, paramValue1);
 
                         long loginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "SP_Get_LoginId_By_MobileNo", sqlParameters1.ToArray()));
+                        if (Convert.ToString(loginId) != LoginId)
+                        {
+                            throw new Exception("SessionId Is Invalid.");
+                        }
 
                         if (loginId > 0)
                         {
