@@ -25,8 +25,8 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
             Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
-            List<Dictionary<string, object>> myList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> myDictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstResponse = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictResponse = new Dictionary<string, object>();
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -72,11 +72,11 @@ namespace wcfhumanity
                             lstDonorList.Add(dictDonorList);
 
                         }
-                        myDictionary = new Dictionary<string, object>();
-                        myDictionary.Add("responseData", lstDonorList);
-                        myDictionary.Add("Status", "success");
-                        myList.Add(myDictionary);
-                        strResult = serializer.Serialize(myList);
+                        dictResponse = new Dictionary<string, object>();
+                        dictResponse.Add("responseData", lstDonorList);
+                        dictResponse.Add("Status", "success");
+                        lstResponse.Add(dictResponse);
+                        strResult = serializer.Serialize(lstResponse);
                         strResult = strResult.Replace("\\u0026", "&");
                     }
 
@@ -105,7 +105,7 @@ namespace wcfhumanity
 
             }
 
-            return strResult.Replace("u0026", "&"); ;
+            return strResult.Replace("u0026", "&");
         }
 
         public string Get_Donor_Details(string requestData)
@@ -113,8 +113,8 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
             Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
-            List<Dictionary<string, object>> myList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> myDictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstResponse = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictResponse = new Dictionary<string, object>();
             JavaScriptSerializer serializer = new JavaScriptSerializer();
 
             try
@@ -169,11 +169,11 @@ namespace wcfhumanity
                             lstDonorList.Add(dictDonorList);
 
                         }
-                        myDictionary = new Dictionary<string, object>();
-                        myDictionary.Add("responseData", lstDonorList);
-                        myDictionary.Add("Status", "success");
-                        myList.Add(myDictionary);
-                        strResult = serializer.Serialize(myList);
+                        dictResponse = new Dictionary<string, object>();
+                        dictResponse.Add("responseData", lstDonorList);
+                        dictResponse.Add("Status", "success");
+                        lstResponse.Add(dictResponse);
+                        strResult = serializer.Serialize(lstResponse);
                         strResult = strResult.Replace("\\u0026", "&");
                     }
 
@@ -204,7 +204,7 @@ namespace wcfhumanity
 
             }
 
-            return strResult.Replace("u0026", "&"); ;
+            return strResult.Replace("u0026", "&");
         }
 
         #endregion
@@ -212,8 +212,8 @@ namespace wcfhumanity
         public string Add_Blood_Request_Save(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstBloodRequest = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictBloodRequest = new Dictionary<string, object>();
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
@@ -265,15 +265,15 @@ namespace wcfhumanity
                         object[] paramvalue = { BloodRequestId, RegistrationId, ServiceId, Remarks };
                         List<SqlParameter> Prmtr = new List<SqlParameter>();
                         Prmtr = SqlHelper.Set_SQL_Parameters(paramname, paramvalue);
-                        Int64 SuccessfullyVideo = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Blood_Request_Save", Prmtr.ToArray()));
+                        SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Blood_Request_Save", Prmtr.ToArray());
 
 
 
-                        dictDonorList = new Dictionary<string, object>();
-                        dictDonorList.Add("Status", "Success");
-                        dictDonorList.Add("StatusMsg", "Success");
-                        lstDonorList.Add(dictDonorList);
-                        strResult = serializer.Serialize(lstDonorList);
+                        dictBloodRequest = new Dictionary<string, object>();
+                        dictBloodRequest.Add("Status", "Success");
+                        dictBloodRequest.Add("StatusMsg", "Success");
+                        lstBloodRequest.Add(dictBloodRequest);
+                        strResult = serializer.Serialize(lstBloodRequest);
                     }
 
                     else
@@ -289,11 +289,11 @@ namespace wcfhumanity
             }
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictBloodRequest = new Dictionary<string, object>();
+                dictBloodRequest.Add("Status", "error");
+                dictBloodRequest.Add("StatusMsg", ex.Message.ToString());
+                lstBloodRequest.Add(dictBloodRequest);
+                strResult = serializer.Serialize(lstBloodRequest);
             }
 
             return strResult;
@@ -302,10 +302,10 @@ namespace wcfhumanity
         public string Total_Blood_Request_ServiceId(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
-            List<Dictionary<string, object>> myList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> myDictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstBloodRequest = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictBloodRequest = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstResponse = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictResponse = new Dictionary<string, object>();
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -335,22 +335,22 @@ namespace wcfhumanity
                     {
                         foreach (DataRow dr in dtResult.Rows)
                         {
-                            dictDonorList = new Dictionary<string, object>();
-                            dictDonorList.Add("BloodRequestId", dr["BloodRequestId"].ToString());
-                            dictDonorList.Add("RegistrationId", dr["RegistartionId"].ToString());
-                            dictDonorList.Add("ServiceId", dr["ServiceId"].ToString());
-                            dictDonorList.Add("ContactPersonName", dr["ContactPersonName"].ToString());
-                            dictDonorList.Add("ContactNO1", dr["ContactNO1"].ToString());
-                            dictDonorList.Add("Remarks", dr["Remarks"].ToString());
-                            dictDonorList.Add("CreatedDateTime", dr["CreatedDateTime"].ToString());
-                            lstDonorList.Add(dictDonorList);
+                            dictBloodRequest = new Dictionary<string, object>();
+                            dictBloodRequest.Add("BloodRequestId", dr["BloodRequestId"].ToString());
+                            dictBloodRequest.Add("RegistrationId", dr["RegistartionId"].ToString());
+                            dictBloodRequest.Add("ServiceId", dr["ServiceId"].ToString());
+                            dictBloodRequest.Add("ContactPersonName", dr["ContactPersonName"].ToString());
+                            dictBloodRequest.Add("ContactNO1", dr["ContactNO1"].ToString());
+                            dictBloodRequest.Add("Remarks", dr["Remarks"].ToString());
+                            dictBloodRequest.Add("CreatedDateTime", dr["CreatedDateTime"].ToString());
+                            lstBloodRequest.Add(dictBloodRequest);
 
                         }
-                        myDictionary = new Dictionary<string, object>();
-                        myDictionary.Add("responseData", lstDonorList);
-                        myDictionary.Add("Status", "success");
-                        myList.Add(myDictionary);
-                        strResult = serializer.Serialize(myList);
+                        dictResponse = new Dictionary<string, object>();
+                        dictResponse.Add("responseData", lstBloodRequest);
+                        dictResponse.Add("Status", "success");
+                        lstResponse.Add(dictResponse);
+                        strResult = serializer.Serialize(lstResponse);
                         strResult = strResult.Replace("\\u0026", "&");
                     }
 
@@ -370,21 +370,21 @@ namespace wcfhumanity
 
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictBloodRequest = new Dictionary<string, object>();
+                dictBloodRequest.Add("Status", "error");
+                dictBloodRequest.Add("StatusMsg", ex.Message.ToString());
+                lstBloodRequest.Add(dictBloodRequest);
+                strResult = serializer.Serialize(lstBloodRequest);
 
             }
 
-            return strResult.Replace("u0026", "&"); ;
+            return strResult.Replace("u0026", "&");
         }
         public string Delete_Blood_Request(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstBloodRequest = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictBloodRequest = new Dictionary<string, object>();
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
@@ -422,15 +422,15 @@ namespace wcfhumanity
                         object[] paramvalue = { BloodRequestId, RegistrationId };
                         List<SqlParameter> Prmtr = new List<SqlParameter>();
                         Prmtr = SqlHelper.Set_SQL_Parameters(paramname, paramvalue);
-                        Int64 SuccessfullyVideo = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Blood_Request_Delete_By_BloodRequestId", Prmtr.ToArray()));
+                        SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Blood_Request_Delete_By_BloodRequestId", Prmtr.ToArray());
 
 
 
-                        dictDonorList = new Dictionary<string, object>();
-                        dictDonorList.Add("Status", "Success");
-                        dictDonorList.Add("StatusMsg", "Success");
-                        lstDonorList.Add(dictDonorList);
-                        strResult = serializer.Serialize(lstDonorList);
+                        dictBloodRequest = new Dictionary<string, object>();
+                        dictBloodRequest.Add("Status", "Success");
+                        dictBloodRequest.Add("StatusMsg", "Success");
+                        lstBloodRequest.Add(dictBloodRequest);
+                        strResult = serializer.Serialize(lstBloodRequest);
                     }
 
                     else
@@ -449,11 +449,11 @@ namespace wcfhumanity
 
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictBloodRequest = new Dictionary<string, object>();
+                dictBloodRequest.Add("Status", "error");
+                dictBloodRequest.Add("StatusMsg", ex.Message.ToString());
+                lstBloodRequest.Add(dictBloodRequest);
+                strResult = serializer.Serialize(lstBloodRequest);
 
             }
 
@@ -466,8 +466,8 @@ namespace wcfhumanity
         public string Add_Volunteer_Coordinator_Save(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstVolunteer = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictVolunteer = new Dictionary<string, object>();
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
@@ -511,15 +511,15 @@ namespace wcfhumanity
                         object[] paramvalue = { Convert.ToInt64(LoginId), ServiceId, IsVolunteer, IsCoordinator };
                         List<SqlParameter> Prmtr = new List<SqlParameter>();
                         Prmtr = SqlHelper.Set_SQL_Parameters(paramname, paramvalue);
-                        Int64 Success = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "volunteer_coordinator_Save", Prmtr.ToArray()));
+                        SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "volunteer_coordinator_Save", Prmtr.ToArray());
 
 
 
-                        dictDonorList = new Dictionary<string, object>();
-                        dictDonorList.Add("Status", "Success");
-                        dictDonorList.Add("StatusMsg", "Success");
-                        lstDonorList.Add(dictDonorList);
-                        strResult = serializer.Serialize(lstDonorList);
+                        dictVolunteer = new Dictionary<string, object>();
+                        dictVolunteer.Add("Status", "Success");
+                        dictVolunteer.Add("StatusMsg", "Success");
+                        lstVolunteer.Add(dictVolunteer);
+                        strResult = serializer.Serialize(lstVolunteer);
                     }
 
                     else
@@ -535,11 +535,11 @@ namespace wcfhumanity
             }
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictVolunteer = new Dictionary<string, object>();
+                dictVolunteer.Add("Status", "error");
+                dictVolunteer.Add("StatusMsg", ex.Message.ToString());
+                lstVolunteer.Add(dictVolunteer);
+                strResult = serializer.Serialize(lstVolunteer);
             }
 
             return strResult;
@@ -548,10 +548,10 @@ namespace wcfhumanity
         public string Get_Volunteer_Coordinator(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
-            List<Dictionary<string, object>> myList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> myDictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstVolunteer = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictVolunteer = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstResponse = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictResponse = new Dictionary<string, object>();
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -581,35 +581,35 @@ namespace wcfhumanity
                     {
                         foreach (DataRow dr in dtResult.Rows)
                         {
-                            dictDonorList = new Dictionary<string, object>();
+                            dictVolunteer = new Dictionary<string, object>();
                             foreach (DataColumn dc in dtResult.Columns)
                             {
                                 if (Convert.ToString(dc.ColumnName) == "LoginId")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVolunteer.Add(dc.ColumnName, dr[dc]);
                                 }
                                 if (Convert.ToString(dc.ColumnName) == "ServiceId")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVolunteer.Add(dc.ColumnName, dr[dc]);
                                 }
                                 if (Convert.ToString(dc.ColumnName) == "IsVolunteer")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVolunteer.Add(dc.ColumnName, dr[dc]);
                                 }
                                 if (Convert.ToString(dc.ColumnName) == "IsCoordinator")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVolunteer.Add(dc.ColumnName, dr[dc]);
                                 }
                             }
 
-        lstDonorList.Add(dictDonorList);
+        lstVolunteer.Add(dictVolunteer);
 
                         }
-                        myDictionary = new Dictionary<string, object>();
-                        myDictionary.Add("responseData", lstDonorList);
-                        myDictionary.Add("Status", "success");
-                        myList.Add(myDictionary);
-                        strResult = serializer.Serialize(myList);
+                        dictResponse = new Dictionary<string, object>();
+                        dictResponse.Add("responseData", lstVolunteer);
+                        dictResponse.Add("Status", "success");
+                        lstResponse.Add(dictResponse);
+                        strResult = serializer.Serialize(lstResponse);
                         strResult = strResult.Replace("\\u0026", "&");
                     }
 
@@ -629,11 +629,11 @@ namespace wcfhumanity
 
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictVolunteer = new Dictionary<string, object>();
+                dictVolunteer.Add("Status", "error");
+                dictVolunteer.Add("StatusMsg", ex.Message.ToString());
+                lstVolunteer.Add(dictVolunteer);
+                strResult = serializer.Serialize(lstVolunteer);
 
             }
 
@@ -646,10 +646,10 @@ namespace wcfhumanity
         public string GetVideoServiceWise(string requestData)
         {
             string strResult = "";
-            List<Dictionary<string, object>> lstDonorList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> dictDonorList = new Dictionary<string, object>();
-            List<Dictionary<string, object>> myList = new List<Dictionary<string, object>>();
-            Dictionary<string, object> myDictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstVideo = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictVideo = new Dictionary<string, object>();
+            List<Dictionary<string, object>> lstResponse = new List<Dictionary<string, object>>();
+            Dictionary<string, object> dictResponse = new Dictionary<string, object>();
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -695,41 +695,41 @@ namespace wcfhumanity
                        
                         foreach (DataRow dr in dtResult.Rows)
                         {
-                            dictDonorList = new Dictionary<string, object>();
+                            dictVideo = new Dictionary<string, object>();
 
                             foreach (DataColumn dc in dsResult.Tables[0].Columns)
                             {
                                 if (Convert.ToString(dc.ColumnName) == "VideoId")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVideo.Add(dc.ColumnName, dr[dc]);
                                 }
                                
 
 
                                 if (Convert.ToString(dc.ColumnName) == "videolink")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, Convert.ToString(dr[dc]));
+                                    dictVideo.Add(dc.ColumnName, Convert.ToString(dr[dc]));
                                 }
 
                                 if (Convert.ToString(dc.ColumnName) == "CreatedDateTime")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, Convert.ToString(dr[dc]));
+                                    dictVideo.Add(dc.ColumnName, Convert.ToString(dr[dc]));
                                 }
 
                                 if (Convert.ToString(dc.ColumnName) == "Status")
                                 {
-                                    dictDonorList.Add(dc.ColumnName, dr[dc]);
+                                    dictVideo.Add(dc.ColumnName, dr[dc]);
                                 }
                             }
 
-                            lstDonorList.Add(dictDonorList);
+                            lstVideo.Add(dictVideo);
 
                         }
-                        myDictionary = new Dictionary<string, object>();
-                        myDictionary.Add("responseData", lstDonorList);
-                        myDictionary.Add("Status", "success");
-                        myList.Add(myDictionary);
-                        strResult = serializer.Serialize(myList);
+                        dictResponse = new Dictionary<string, object>();
+                        dictResponse.Add("responseData", lstVideo);
+                        dictResponse.Add("Status", "success");
+                        lstResponse.Add(dictResponse);
+                        strResult = serializer.Serialize(lstResponse);
                         strResult = strResult.Replace("\\u0026", "&");
                     }
 
@@ -750,15 +750,15 @@ namespace wcfhumanity
 
             catch (Exception ex)
             {
-                dictDonorList = new Dictionary<string, object>();
-                dictDonorList.Add("Status", "error");
-                dictDonorList.Add("StatusMsg", ex.Message.ToString());
-                lstDonorList.Add(dictDonorList);
-                strResult = serializer.Serialize(lstDonorList);
+                dictVideo = new Dictionary<string, object>();
+                dictVideo.Add("Status", "error");
+                dictVideo.Add("StatusMsg", ex.Message.ToString());
+                lstVideo.Add(dictVideo);
+                strResult = serializer.Serialize(lstVideo);
 
             }
 
-            return strResult.Replace("u0026", "&"); ; ;
+            return strResult.Replace("u0026", "&");
         }
         #endregion
         #endregion
@@ -766,13 +766,12 @@ namespace wcfhumanity
         #region Protected Mmbers
         private string connString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["connString"].ConnectionString;
         private string sDomainName = "https://donorportal.example/";
-        private string sDomainName1 = "https://api.donorportal.example/";
+        private string sApiDomainName = "https://api.donorportal.example/";
 
         protected static DataSet convertJsonStringToDataSet(string jsonString)
         {
-            XmlDocument xd = new XmlDocument();
             jsonString = "{ \"rootNode\": {" + jsonString.Trim().TrimStart('{').TrimEnd('}') + "} }";
-            xd = JsonConvert.DeserializeXmlNode(jsonString);
+            XmlDocument xd = JsonConvert.DeserializeXmlNode(jsonString);
             DataSet ds = new DataSet();
             using (XmlNodeReader xnr = new XmlNodeReader(xd))
             {

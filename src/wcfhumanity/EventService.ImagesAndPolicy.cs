@@ -21,8 +21,8 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> resultparent = new List<Dictionary<string, object>>();
             Dictionary<string, object> result;
-            List<Dictionary<string, object>> resultparent1 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> result1;
+            List<Dictionary<string, object>> responseList = new List<Dictionary<string, object>>();
+            Dictionary<string, object> response;
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -45,31 +45,31 @@ namespace wcfhumanity
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 if (sessionId.ToString() == Helper.Generate_N_Validate_Session(loginId))
                 {
-                    DataSet DSInsert = SqlHelper.ExecuteDataset(connString, "SP_Banner_Get_By_ServiceId", Convert.ToInt64(serviceId));
-                    DataTable dtInsert = DSInsert.Tables[0];
-                    if (dtInsert.Rows.Count > 0)
+                    DataSet dsBanner = SqlHelper.ExecuteDataset(connString, "SP_Banner_Get_By_ServiceId", Convert.ToInt64(serviceId));
+                    DataTable dtBanner = dsBanner.Tables[0];
+                    if (dtBanner.Rows.Count > 0)
                     {
-                        if (dtInsert.Columns.Contains("BannerId") == false)
+                        if (dtBanner.Columns.Contains("BannerId") == false)
                         {
                             throw new Exception("BannerId Missing");
                         }
-                        if (dtInsert.Columns.Contains("BannerImageName") == false)
+                        if (dtBanner.Columns.Contains("BannerImageName") == false)
                         {
                             throw new Exception("BannerImage Missing");
                         }
-                        if (dtInsert.Columns.Contains("Status") == false)
+                        if (dtBanner.Columns.Contains("Status") == false)
                         {
                             throw new Exception("Banner Status Missing");
                         }
-                        if (dtInsert.Columns.Contains("CreatedDateTime") == false)
+                        if (dtBanner.Columns.Contains("CreatedDateTime") == false)
                         {
                             throw new Exception("Banner CreatedDateTime Missing");
                         }
 
-                        foreach (DataRow dr in dtInsert.Rows)
+                        foreach (DataRow dr in dtBanner.Rows)
                         {
                             result = new Dictionary<string, object>();
-                            foreach (DataColumn dc in DSInsert.Tables[0].Columns)
+                            foreach (DataColumn dc in dsBanner.Tables[0].Columns)
                             {
                                 if (Convert.ToString(dc.ColumnName) == "BannerId")
                                 {
@@ -91,11 +91,11 @@ namespace wcfhumanity
 
                             resultparent.Add(result);
                         }
-                        result1 = new Dictionary<string, object>();
-                        result1.Add("responseData", resultparent);
-                        result1.Add("Status", "success");
-                        resultparent1.Add(result1);
-                        strResult = serializer.Serialize(resultparent1);
+                        response = new Dictionary<string, object>();
+                        response.Add("responseData", resultparent);
+                        response.Add("Status", "success");
+                        responseList.Add(response);
+                        strResult = serializer.Serialize(responseList);
                         strResult = strResult.Replace("\\u0026", "&");
 
                     }
@@ -142,13 +142,13 @@ namespace wcfhumanity
                 {
                     throw new Exception("MobileNo Missing");
                 }
-                string DonorId = Convert.ToString(dt.Rows[0]["LoginId"]);
+                string LoginId = Convert.ToString(dt.Rows[0]["LoginId"]);
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 string MobileNo = Convert.ToString(dt.Rows[0]["MobileNo"]);
-                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(DonorId))
+                if (sessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId))
                 {
                     Int64 Id = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo));
-                    if (Convert.ToString(Id) != DonorId)
+                    if (Convert.ToString(Id) != LoginId)
                     {
                         throw new Exception("SessionId Is Invalid.");
                     }
@@ -237,7 +237,7 @@ namespace wcfhumanity
                             imageBytes = Convert.FromBase64String(EventImage);
                             string unique_id = System.Guid.NewGuid().ToString("N");
                             imgname = EventId.ToString() + "_" + unique_id + ".jpg";
-                            File.WriteAllBytes(HttpRuntime.AppDomainAppPath + "event-images/" + imgname + "", imageBytes);
+                            File.WriteAllBytes(HttpRuntime.AppDomainAppPath + "event-images/" + imgname, imageBytes);
                             SqlHelper.ExecuteNonQuery(connString, "SP_Event_Image_Upload", EventId, imgname);
 
                             result = new Dictionary<string, object>();
@@ -329,8 +329,8 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> resultparent = new List<Dictionary<string, object>>();
             Dictionary<string, object> result;
-            List<Dictionary<string, object>> resultparent1 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> result1;
+            List<Dictionary<string, object>> responseList = new List<Dictionary<string, object>>();
+            Dictionary<string, object> response;
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -353,26 +353,26 @@ namespace wcfhumanity
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 if (sessionId.ToString() == Helper.Generate_N_Validate_Session(loginId))
                 {
-                    DataSet DSInsert = SqlHelper.ExecuteDataset(connString, "SP_Event_Image_Get", EventId);
-                    DataTable dtInsert = DSInsert.Tables[0];
-                    if (dtInsert.Rows.Count > 0)
+                    DataSet dsImage = SqlHelper.ExecuteDataset(connString, "SP_Event_Image_Get", EventId);
+                    DataTable dtImage = dsImage.Tables[0];
+                    if (dtImage.Rows.Count > 0)
                     {
-                        if (dtInsert.Columns.Contains("EventImageId") == false)
+                        if (dtImage.Columns.Contains("EventImageId") == false)
                         {
                             throw new Exception("EventImageId Missing");
                         }
-                        if (dtInsert.Columns.Contains("EventId") == false)
+                        if (dtImage.Columns.Contains("EventId") == false)
                         {
                             throw new Exception("EventId Missing");
                         }
-                        if (dtInsert.Columns.Contains("EventImageName") == false)
+                        if (dtImage.Columns.Contains("EventImageName") == false)
                         {
                             throw new Exception("EventImageName Missing");
                         }
-                        foreach (DataRow dr in dtInsert.Rows)
+                        foreach (DataRow dr in dtImage.Rows)
                         {
                             result = new Dictionary<string, object>();
-                            foreach (DataColumn dc in DSInsert.Tables[0].Columns)
+                            foreach (DataColumn dc in dsImage.Tables[0].Columns)
                             {
                                 if (Convert.ToString(dc.ColumnName) == "EventImageId")
                                 {
@@ -384,17 +384,17 @@ namespace wcfhumanity
                                 }
                                 else if (Convert.ToString(dc.ColumnName) == "EventImageName")
                                 {
-                                    result.Add(dc.ColumnName, sDomainName1 + "event-images/" + Convert.ToString(dr[dc]));
+                                    result.Add(dc.ColumnName, sApiDomainName + "event-images/" + Convert.ToString(dr[dc]));
                                 }
 
                             }
                             resultparent.Add(result);
                         }
-                        result1 = new Dictionary<string, object>();
-                        result1.Add("responseData", resultparent);
-                        result1.Add("Status", "success");
-                        resultparent1.Add(result1);
-                        strResult = serializer.Serialize(resultparent1);
+                        response = new Dictionary<string, object>();
+                        response.Add("responseData", resultparent);
+                        response.Add("Status", "success");
+                        responseList.Add(response);
+                        strResult = serializer.Serialize(responseList);
                         strResult = strResult.Replace("\\", "");
 
                     }
@@ -424,31 +424,31 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> resultparent = new List<Dictionary<string, object>>();
             Dictionary<string, object> result;
-            List<Dictionary<string, object>> resultparent1 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> result1;
+            List<Dictionary<string, object>> responseList = new List<Dictionary<string, object>>();
+            Dictionary<string, object> response;
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
-                DataSet DSInsert = SqlHelper.ExecuteDataset(connString, "SP_Event_Image_All_Get");
-                DataTable dtInsert = DSInsert.Tables[0];
-                if (dtInsert.Rows.Count > 0)
+                DataSet dsImage = SqlHelper.ExecuteDataset(connString, "SP_Event_Image_All_Get");
+                DataTable dtImage = dsImage.Tables[0];
+                if (dtImage.Rows.Count > 0)
                 {
-                    if (dtInsert.Columns.Contains("EventImageId") == false)
+                    if (dtImage.Columns.Contains("EventImageId") == false)
                     {
                         throw new Exception("EventImageId Missing");
                     }
-                    if (dtInsert.Columns.Contains("EventId") == false)
+                    if (dtImage.Columns.Contains("EventId") == false)
                     {
                         throw new Exception("EventId Missing");
                     }
-                    if (dtInsert.Columns.Contains("EventImageName") == false)
+                    if (dtImage.Columns.Contains("EventImageName") == false)
                     {
                         throw new Exception("EventImageName Missing");
                     }
-                    foreach (DataRow dr in dtInsert.Rows)
+                    foreach (DataRow dr in dtImage.Rows)
                     {
                         result = new Dictionary<string, object>();
-                        foreach (DataColumn dc in DSInsert.Tables[0].Columns)
+                        foreach (DataColumn dc in dsImage.Tables[0].Columns)
                         {
                             if (Convert.ToString(dc.ColumnName) == "EventImageId")
                             {
@@ -460,18 +460,18 @@ namespace wcfhumanity
                             }
                             else if (Convert.ToString(dc.ColumnName) == "EventImageName")
                             {
-                                result.Add(dc.ColumnName, sDomainName1 + "event-images/" + Convert.ToString(dr[dc]));
+                                result.Add(dc.ColumnName, sApiDomainName + "event-images/" + Convert.ToString(dr[dc]));
                             }
 
                         }
                         resultparent.Add(result);
                     }
-                    result1 = new Dictionary<string, object>();
-                    result1.Add("responseData", resultparent);
-                    result1.Add("Status", "success");
-                    result1.Add("StatusMsg", "success");
-                    resultparent1.Add(result1);
-                    strResult = serializer.Serialize(resultparent1);
+                    response = new Dictionary<string, object>();
+                    response.Add("responseData", resultparent);
+                    response.Add("Status", "success");
+                    response.Add("StatusMsg", "success");
+                    responseList.Add(response);
+                    strResult = serializer.Serialize(responseList);
                     strResult = strResult.Replace("\\", "");
 
                 }
@@ -527,8 +527,8 @@ namespace wcfhumanity
             string strResult = "";
             List<Dictionary<string, object>> resultparent = new List<Dictionary<string, object>>();
             Dictionary<string, object> result;
-            List<Dictionary<string, object>> resultparent1 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> result1;
+            List<Dictionary<string, object>> responseList = new List<Dictionary<string, object>>();
+            Dictionary<string, object> response;
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
@@ -551,50 +551,50 @@ namespace wcfhumanity
                 string sessionId = Convert.ToString(dt.Rows[0]["SessionId"]);
                 if (sessionId.ToString() == Helper.Generate_N_Validate_Session(loginId) && loginId == Convert.ToString(SqlHelper.ExecuteScalar(connString, "SP_Get_LoginId_By_MobileNo", MobileNo)))
                 {
-                    DataSet DSInsert = SqlHelper.ExecuteDataset(connString, "SP_User_Policy_Get", MobileNo);
-                    DataTable dtInsert = DSInsert.Tables[0];
-                    if (dtInsert.Rows.Count > 0)
+                    DataSet dsPolicy = SqlHelper.ExecuteDataset(connString, "SP_User_Policy_Get", MobileNo);
+                    DataTable dtPolicy = dsPolicy.Tables[0];
+                    if (dtPolicy.Rows.Count > 0)
                     {
-                        if (dtInsert.Columns.Contains("MobileNo") == false)
+                        if (dtPolicy.Columns.Contains("MobileNo") == false)
                         {
                             throw new Exception("MobileNo Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareMobileNo") == false)
+                        if (dtPolicy.Columns.Contains("ShareMobileNo") == false)
                         {
                             throw new Exception("ShareMobileNo Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareEmailId") == false)
+                        if (dtPolicy.Columns.Contains("ShareEmailId") == false)
                         {
                             throw new Exception("ShareEmailId Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareOtherContactDetail") == false)
+                        if (dtPolicy.Columns.Contains("ShareOtherContactDetail") == false)
                         {
                             throw new Exception("ShareOtherContactDetail Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareMobileNoConfirm") == false)
+                        if (dtPolicy.Columns.Contains("ShareMobileNoConfirm") == false)
                         {
                             throw new Exception("ShareMobileNoConfirm Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareEmailIdConfirm") == false)
+                        if (dtPolicy.Columns.Contains("ShareEmailIdConfirm") == false)
                         {
                             throw new Exception("ShareEmailIdConfirm Missing");
                         }
-                        if (dtInsert.Columns.Contains("ShareOtherContactDetailConfirm") == false)
+                        if (dtPolicy.Columns.Contains("ShareOtherContactDetailConfirm") == false)
                         {
                             throw new Exception("ShareOtherContactDetailConfirm Missing");
                         }
-                        if (dtInsert.Columns.Contains("CreatedDateTime") == false)
+                        if (dtPolicy.Columns.Contains("CreatedDateTime") == false)
                         {
                             throw new Exception("CreatedDateTime Missing");
                         }
-                        if (dtInsert.Columns.Contains("UpdateDateTime") == false)
+                        if (dtPolicy.Columns.Contains("UpdateDateTime") == false)
                         {
                             throw new Exception("UpdateDateTime Missing");
                         }
-                        foreach (DataRow dr in dtInsert.Rows)
+                        foreach (DataRow dr in dtPolicy.Rows)
                         {
                             result = new Dictionary<string, object>();
-                            foreach (DataColumn dc in DSInsert.Tables[0].Columns)
+                            foreach (DataColumn dc in dsPolicy.Tables[0].Columns)
                             {
                                 if (Convert.ToString(dc.ColumnName) == "MobileNo")
                                 {
@@ -628,11 +628,11 @@ namespace wcfhumanity
                             }
                             resultparent.Add(result);
                         }
-                        result1 = new Dictionary<string, object>();
-                        result1.Add("responseData", resultparent);
-                        result1.Add("Status", "success");
-                        resultparent1.Add(result1);
-                        strResult = serializer.Serialize(resultparent1);
+                        response = new Dictionary<string, object>();
+                        response.Add("responseData", resultparent);
+                        response.Add("Status", "success");
+                        responseList.Add(response);
+                        strResult = serializer.Serialize(responseList);
                         strResult = strResult.Replace("\\u0026", "&");
 
                     }
@@ -802,8 +802,8 @@ namespace wcfhumanity
                         List<SqlParameter> listparam = new List<SqlParameter>();
                         listparam = SqlHelper.Set_SQL_Parameters(paramName, paramValue);
 
-                        long result1 = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "SP_check_Donor_Service_Duplicate", listparam.ToArray()));
-                        if (result1 > 0)
+                        long donorCount = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "SP_check_Donor_Service_Duplicate", listparam.ToArray()));
+                        if (donorCount > 0)
                         {
                             throw new Exception("Donor Already Registered.");
                         }
@@ -815,7 +815,7 @@ namespace wcfhumanity
 
                         List<SqlParameter> listparam1 = new List<SqlParameter>();
                         listparam1 = SqlHelper.Set_SQL_Parameters(paramName1, paramValue1);
-                        Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Donor_Save", listparam1.ToArray()));
+                        SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Donor_Save", listparam1.ToArray());
 
                         result = new Dictionary<string, object>();
                         result.Add("Status", "Success");

@@ -50,8 +50,8 @@ namespace wcfhumanity
                 //Active SessionId Validation.
                 if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                 {
-                    DataSet goccaRoll = SqlHelper.ExecuteDataset(connString, "Service_Wise_PastEvent", Convert.ToInt64(ServiceId));
-                    DataTable table = goccaRoll.Tables[0];
+                    DataSet dsEvent = SqlHelper.ExecuteDataset(connString, "Service_Wise_PastEvent", Convert.ToInt64(ServiceId));
+                    DataTable table = dsEvent.Tables[0];
                     if (table.Rows.Count > 0)
                     {
                         if (!table.Columns.Contains("EventId"))
@@ -69,7 +69,7 @@ namespace wcfhumanity
                         foreach (DataRow row in table.Rows)
                         {
                             colValuesrows = new Dictionary<string, object>();
-                            foreach (DataColumn col in goccaRoll.Tables[0].Columns)
+                            foreach (DataColumn col in dsEvent.Tables[0].Columns)
                             {
                                 if (Convert.ToString(col.ColumnName) == "EventId")
                                 {
@@ -149,8 +149,8 @@ namespace wcfhumanity
                 //Active SessionId Validation.
                 if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                 {
-                    DataSet goccaRoll = SqlHelper.ExecuteDataset(connString, "Service_Wise_UpCommingEvent", Convert.ToInt64(ServiceId));
-                    DataTable table = goccaRoll.Tables[0];
+                    DataSet dsEvent = SqlHelper.ExecuteDataset(connString, "Service_Wise_UpCommingEvent", Convert.ToInt64(ServiceId));
+                    DataTable table = dsEvent.Tables[0];
                     if (table.Rows.Count > 0)
                     {
                         if (!table.Columns.Contains("EventId"))
@@ -168,7 +168,7 @@ namespace wcfhumanity
                         foreach (DataRow row in table.Rows)
                         {
                             colValuesrows = new Dictionary<string, object>();
-                            foreach (DataColumn col in goccaRoll.Tables[0].Columns)
+                            foreach (DataColumn col in dsEvent.Tables[0].Columns)
                             {
                                 if (Convert.ToString(col.ColumnName) == "EventId")
                                 {
@@ -225,14 +225,14 @@ namespace wcfhumanity
             Dictionary<string, object> colValuesrows;
 
             List<Dictionary<string, object>> response = new List<Dictionary<string, object>>();
-            List<Dictionary<string, object>> rowsRespoce1 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> colValuesrows1;
+            List<Dictionary<string, object>> rowsService = new List<Dictionary<string, object>>();
+            Dictionary<string, object> colValuesService;
 
-            List<Dictionary<string, object>> rowsRespoce2 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> colValuesrows2;
+            List<Dictionary<string, object>> rowsReference = new List<Dictionary<string, object>>();
+            Dictionary<string, object> colValuesReference;
 
-            List<Dictionary<string, object>> rowsRespoce3 = new List<Dictionary<string, object>>();
-            Dictionary<string, object> colValuesrows3;
+            List<Dictionary<string, object>> rowsFamily = new List<Dictionary<string, object>>();
+            Dictionary<string, object> colValuesFamily;
 
             Dictionary<string, object> Status;
             JavaScriptSerializer serializer = new JavaScriptSerializer();
@@ -264,12 +264,12 @@ namespace wcfhumanity
                         {
                             if (LoginIdTable.Columns.Contains("LoginId"))
                             {
-                                DataSet goccaRoll = SqlHelper.ExecuteDataset(connString, "Get_User_Info_By_registrationId", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[1]));
+                                DataSet dsProfile = SqlHelper.ExecuteDataset(connString, "Get_User_Info_By_registrationId", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[1]));
 
-                                foreach (DataRow rowprofile in goccaRoll.Tables[0].Rows)
+                                foreach (DataRow rowprofile in dsProfile.Tables[0].Rows)
                                 {
                                     colValuesrows = new Dictionary<string, object>();
-                                    foreach (DataColumn colprofile in goccaRoll.Tables[0].Columns)
+                                    foreach (DataColumn colprofile in dsProfile.Tables[0].Columns)
                                     {
                                         if (Convert.ToString(colprofile.ColumnName) == "RegistartionId")
                                         {
@@ -353,7 +353,7 @@ namespace wcfhumanity
                                         }
                                         else if (Convert.ToString(colprofile.ColumnName) == "ProfileImage")
                                         {
-                                            colValuesrows.Add(colprofile.ColumnName, sDomainName1 + "profile-images/" + Convert.ToString(rowprofile[colprofile]));
+                                            colValuesrows.Add(colprofile.ColumnName, sApiDomainName + "profile-images/" + Convert.ToString(rowprofile[colprofile]));
                                         }
                                     }
                                     rowsprofile.Add(colValuesrows);
@@ -363,102 +363,102 @@ namespace wcfhumanity
                             if (LoginIdTable.Columns.Contains("LoginId"))
                             {
                                
-                                DataSet Table2 = SqlHelper.ExecuteDataset(connString, "SP_Get_Service_By_LoginId", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
-                                foreach (DataRow row2 in Table2.Tables[0].Rows)
+                                DataSet dsService = SqlHelper.ExecuteDataset(connString, "SP_Get_Service_By_LoginId", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
+                                foreach (DataRow row2 in dsService.Tables[0].Rows)
                                 {
-                                    colValuesrows1 = new Dictionary<string, object>();
-                                    foreach (DataColumn col2 in Table2.Tables[0].Columns)
+                                    colValuesService = new Dictionary<string, object>();
+                                    foreach (DataColumn col2 in dsService.Tables[0].Columns)
                                     {
                                         if (Convert.ToString(col2.ColumnName) == "ServiceID")
                                         {
-                                            colValuesrows1.Add(col2.ColumnName, row2[col2]);
+                                            colValuesService.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "ServiceName")
                                         {
-                                            colValuesrows1.Add(col2.ColumnName, row2[col2]);
+                                            colValuesService.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "ServiceNameGuj")
                                         {
-                                            colValuesrows1.Add(col2.ColumnName, row2[col2]);
+                                            colValuesService.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "Status")
                                         {
-                                            colValuesrows1.Add(col2.ColumnName, row2[col2]);
+                                            colValuesService.Add(col2.ColumnName, row2[col2]);
                                         }
                                     }
-                                    rowsRespoce1.Add(colValuesrows1);
+                                    rowsService.Add(colValuesService);
                                 }
                             }
 
                             if (LoginIdTable.Columns.Contains("LoginId"))
                             {
-                                DataSet goccaRoll2 = SqlHelper.ExecuteDataset(connString, "SP_User_ReferenceDetails_Get", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
+                                DataSet dsReference = SqlHelper.ExecuteDataset(connString, "SP_User_ReferenceDetails_Get", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
 
-                                foreach (DataRow row2 in goccaRoll2.Tables[0].Rows)
+                                foreach (DataRow row2 in dsReference.Tables[0].Rows)
                                 {
-                                    colValuesrows2 = new Dictionary<string, object>();
-                                    foreach (DataColumn col2 in goccaRoll2.Tables[0].Columns)
+                                    colValuesReference = new Dictionary<string, object>();
+                                    foreach (DataColumn col2 in dsReference.Tables[0].Columns)
                                     {
                                         if (Convert.ToString(col2.ColumnName) == "ReferenceByName")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "ReferenceByAddress")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "ReferenceByContactNo")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "EmergencyConatactPerson")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "EmergencyContactNo")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "EmergencyAddress")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                         else if (Convert.ToString(col2.ColumnName) == "EmergencyRelationship")
                                         {
-                                            colValuesrows2.Add(col2.ColumnName, row2[col2]);
+                                            colValuesReference.Add(col2.ColumnName, row2[col2]);
                                         }
                                     }
-                                    rowsRespoce2.Add(colValuesrows2);
+                                    rowsReference.Add(colValuesReference);
                                 }
                             }
                             if (LoginIdTable.Columns.Contains("LoginId"))
                             {
-                                DataSet goccaRoll3 = SqlHelper.ExecuteDataset(connString, "SP_User_FamilyDetails_Get", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
+                                DataSet dsFamily = SqlHelper.ExecuteDataset(connString, "SP_User_FamilyDetails_Get", Convert.ToUInt64(LoginIdTable.Rows[0].ItemArray[0]));
 
-                                foreach (DataRow row3 in goccaRoll3.Tables[0].Rows)
+                                foreach (DataRow row3 in dsFamily.Tables[0].Rows)
                                 {
-                                    colValuesrows3 = new Dictionary<string, object>();
-                                    foreach (DataColumn col3 in goccaRoll3.Tables[0].Columns)
+                                    colValuesFamily = new Dictionary<string, object>();
+                                    foreach (DataColumn col3 in dsFamily.Tables[0].Columns)
                                     {
                                         if (Convert.ToString(col3.ColumnName) == "FamilyMemName")
                                         {
-                                            colValuesrows3.Add(col3.ColumnName, row3[col3]);
+                                            colValuesFamily.Add(col3.ColumnName, row3[col3]);
                                         }
                                         else if (Convert.ToString(col3.ColumnName) == "Relationship")
                                         {
-                                            colValuesrows3.Add(col3.ColumnName, row3[col3]);
+                                            colValuesFamily.Add(col3.ColumnName, row3[col3]);
                                         }
                                     }
-                                    rowsRespoce3.Add(colValuesrows3);
+                                    rowsFamily.Add(colValuesFamily);
                                 }
                             }
 
                             Status = new Dictionary<string, object>();
 
                             Status.Add("responseData", rowsprofile);
-                            Status.Add("ServiceDetails", rowsRespoce1);
-                            Status.Add("ReferenceDetails", rowsRespoce2);
-                            Status.Add("FamilyDetails", rowsRespoce3);
+                            Status.Add("ServiceDetails", rowsService);
+                            Status.Add("ReferenceDetails", rowsReference);
+                            Status.Add("FamilyDetails", rowsFamily);
                             Status.Add("Status", "success");
                             response.Add(Status);
                             sResponse = serializer.Serialize(response);
@@ -688,8 +688,8 @@ namespace wcfhumanity
                     //Active SessionId Validation.
                     if (Convert.ToString(dt.Rows[0]["SessionId"]).ToString() == Helper.Generate_N_Validate_Session(LoginId))
                     {
-                        DataSet goccaRoll = SqlHelper.ExecuteDataset(connString, CommandType.StoredProcedure, "SP_Banner_Get");
-                        DataTable table = goccaRoll.Tables[0];
+                        DataSet dsBanner = SqlHelper.ExecuteDataset(connString, CommandType.StoredProcedure, "SP_Banner_Get");
+                        DataTable table = dsBanner.Tables[0];
                         if (table.Rows.Count > 0)
                         {
                             if (!table.Columns.Contains("BannerId"))
@@ -704,7 +704,7 @@ namespace wcfhumanity
                             foreach (DataRow row in table.Rows)
                             {
                                 colValuesrows = new Dictionary<string, object>();
-                                foreach (DataColumn col in goccaRoll.Tables[0].Columns)
+                                foreach (DataColumn col in dsBanner.Tables[0].Columns)
                                 {
                                     if (Convert.ToString(col.ColumnName) == "BannerId")
                                     {
@@ -716,7 +716,7 @@ namespace wcfhumanity
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "CreatedDateTime")
                                     {
-                                        colValuesrows.Add(col.ColumnName, Convert.ToString(row[col])); ;
+                                        colValuesrows.Add(col.ColumnName, Convert.ToString(row[col]));
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "Status")
                                     {
