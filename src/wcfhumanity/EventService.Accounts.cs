@@ -29,43 +29,43 @@ namespace wcfhumanity
                 DataSet inputDs = convertJsonStringToDataSet(requestData);
                 if (inputDs.Tables[0].Rows.Count > 0)
                 {
-                    DataTable dtwallthistory = inputDs.Tables[0];
+                    DataTable dtRequest = inputDs.Tables[0];
 
                     //Verify
 
-                    if (!dtwallthistory.Columns.Contains("RegistartionId")) throw new Exception("RegistartionId Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactPersonName")) throw new Exception("ContactPersonName Name Missing");
-                    if (!dtwallthistory.Columns.Contains("Address1")) throw new Exception("Address1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("Address2")) throw new Exception("Address2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("State")) throw new Exception("State is Missing");
-                    if (!dtwallthistory.Columns.Contains("City")) throw new Exception("City is Missing");
-                    if (!dtwallthistory.Columns.Contains("Pincode")) throw new Exception("Pincode is Missing");
-                    if (!dtwallthistory.Columns.Contains("EmailId1")) throw new Exception("EmailId1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("EmailId2")) throw new Exception("EmailId2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactNO1")) throw new Exception("ContactNO1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactNO2")) throw new Exception("ContactNO2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("DateOfBirth")) throw new Exception("DateOfBirth is Missing");
-                    if (!dtwallthistory.Columns.Contains("Qualification")) throw new Exception("Qualification is Missing");
-                    if (!dtwallthistory.Columns.Contains("Gender")) throw new Exception("Gender is Missing");
-                    if (!dtwallthistory.Columns.Contains("Age")) throw new Exception("Age is Missing");
+                    if (!dtRequest.Columns.Contains("RegistartionId")) throw new Exception("RegistartionId Missing");
+                    if (!dtRequest.Columns.Contains("ContactPersonName")) throw new Exception("ContactPersonName Name Missing");
+                    if (!dtRequest.Columns.Contains("Address1")) throw new Exception("Address1 is Missing");
+                    if (!dtRequest.Columns.Contains("Address2")) throw new Exception("Address2 is Missing");
+                    if (!dtRequest.Columns.Contains("State")) throw new Exception("State is Missing");
+                    if (!dtRequest.Columns.Contains("City")) throw new Exception("City is Missing");
+                    if (!dtRequest.Columns.Contains("Pincode")) throw new Exception("Pincode is Missing");
+                    if (!dtRequest.Columns.Contains("EmailId1")) throw new Exception("EmailId1 is Missing");
+                    if (!dtRequest.Columns.Contains("EmailId2")) throw new Exception("EmailId2 is Missing");
+                    if (!dtRequest.Columns.Contains("ContactNO1")) throw new Exception("ContactNO1 is Missing");
+                    if (!dtRequest.Columns.Contains("ContactNO2")) throw new Exception("ContactNO2 is Missing");
+                    if (!dtRequest.Columns.Contains("DateOfBirth")) throw new Exception("DateOfBirth is Missing");
+                    if (!dtRequest.Columns.Contains("Qualification")) throw new Exception("Qualification is Missing");
+                    if (!dtRequest.Columns.Contains("Gender")) throw new Exception("Gender is Missing");
+                    if (!dtRequest.Columns.Contains("Age")) throw new Exception("Age is Missing");
 
                     //Init Variables
 
-                    Int64 RegistartionId = Convert.ToInt64(dtwallthistory.Rows[0]["RegistartionId"]);
-                    String ContactPersonName = Convert.ToString(dtwallthistory.Rows[0]["ContactPersonName"]);
-                    String Address1 = Convert.ToString(dtwallthistory.Rows[0]["Address1"]);
-                    String Address2 = Convert.ToString(dtwallthistory.Rows[0]["Address2"]);
-                    String State = Convert.ToString(dtwallthistory.Rows[0]["State"]);
-                    String City = Convert.ToString(dtwallthistory.Rows[0]["City"]);
-                    String Pincode = Convert.ToString(dtwallthistory.Rows[0]["Pincode"]);
-                    String EmailId1 = Convert.ToString(dtwallthistory.Rows[0]["EmailId1"]);
-                    String EmailId2 = Convert.ToString(dtwallthistory.Rows[0]["EmailId2"]);
-                    String ContactNO1 = Convert.ToString(dtwallthistory.Rows[0]["ContactNO1"]);
-                    String ContactNO2 = Convert.ToString(dtwallthistory.Rows[0]["ContactNO2"]);
-                    String DateOfBirth = Convert.ToString(dtwallthistory.Rows[0]["DateOfBirth"]);
-                    String Qualification = Convert.ToString(dtwallthistory.Rows[0]["Qualification"]);
-                    String Gender = Convert.ToString(dtwallthistory.Rows[0]["Gender"]);
-                    String Age = Convert.ToString(dtwallthistory.Rows[0]["Age"]);
+                    Int64 RegistartionId = Convert.ToInt64(dtRequest.Rows[0]["RegistartionId"]);
+                    String ContactPersonName = Convert.ToString(dtRequest.Rows[0]["ContactPersonName"]);
+                    String Address1 = Convert.ToString(dtRequest.Rows[0]["Address1"]);
+                    String Address2 = Convert.ToString(dtRequest.Rows[0]["Address2"]);
+                    String State = Convert.ToString(dtRequest.Rows[0]["State"]);
+                    String City = Convert.ToString(dtRequest.Rows[0]["City"]);
+                    String Pincode = Convert.ToString(dtRequest.Rows[0]["Pincode"]);
+                    String EmailId1 = Convert.ToString(dtRequest.Rows[0]["EmailId1"]);
+                    String EmailId2 = Convert.ToString(dtRequest.Rows[0]["EmailId2"]);
+                    String ContactNO1 = Convert.ToString(dtRequest.Rows[0]["ContactNO1"]);
+                    String ContactNO2 = Convert.ToString(dtRequest.Rows[0]["ContactNO2"]);
+                    String DateOfBirth = Convert.ToString(dtRequest.Rows[0]["DateOfBirth"]);
+                    String Qualification = Convert.ToString(dtRequest.Rows[0]["Qualification"]);
+                    String Gender = Convert.ToString(dtRequest.Rows[0]["Gender"]);
+                    String Age = Convert.ToString(dtRequest.Rows[0]["Age"]);
                     Int64 service_id = 1;
                    
 
@@ -93,16 +93,12 @@ namespace wcfhumanity
                     ContactNO1, ContactNO2,DateOfBirth,Qualification,Gender,Age,service_id  };
                     List<SqlParameter> sqlParameters = new List<SqlParameter>();
                     sqlParameters = SqlHelper.Set_SQL_Parameters(paramNames, paramValues);
-                    Int64 MassageRetID = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_Individual_Save", sqlParameters.ToArray()));
-                    if (MassageRetID > 0)
+                    Int64 NewRegistrationId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_Individual_Save", sqlParameters.ToArray()));
+                    if (NewRegistrationId > 0)
                     {
                         Int64 LoginId = 0;
                         String Password = "";
-                        String[] paramNames2 = { "@LoginID", "@RegistartionID", "@MobileNo", "@Password", "@FirstTimePasswordChanged" };
-                        object[] paramValues2 = { LoginId, MassageRetID, ContactNO1, Password,0 };
-                        List<SqlParameter> sqlParameters2 = new List<SqlParameter>();
-                        sqlParameters2 = SqlHelper.Set_SQL_Parameters(paramNames2, paramValues2);
-                        Int64 lROwID = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", new Object[] { LoginId, MassageRetID, ContactNO1, Password,0 })); 
+                        SqlHelper.ExecuteScalar(connString, "Login_Save", new Object[] { LoginId, NewRegistrationId, ContactNO1, Password,0 });
 
                     }
                     row = new Dictionary<string, object>();
@@ -141,52 +137,52 @@ namespace wcfhumanity
                 if (inputDs.Tables[0].Rows.Count > 0)
                 {
 
-                    DataTable dtwallthistory = inputDs.Tables[0];
+                    DataTable dtRequest = inputDs.Tables[0];
 
                     //Verify
 
                     
-                    if (!dtwallthistory.Columns.Contains("RegistartionId")) throw new Exception("RegistartionId ID Missing");
-                    if (!dtwallthistory.Columns.Contains("OrgName")) throw new Exception("Organization Name  Missing");
-                    if (!dtwallthistory.Columns.Contains("OrgAddress1")) throw new Exception("Organization Address1 Missing");
-                    if (!dtwallthistory.Columns.Contains("OrgAddress2")) throw new Exception("Organization Address2 Missing");
-                    if (!dtwallthistory.Columns.Contains("OrgEstDate")) throw new Exception("Organization Establishment Date Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactPersonName")) throw new Exception("ContactPersonName Name Missing");
-                    if (!dtwallthistory.Columns.Contains("Address1")) throw new Exception("Address1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("Address2")) throw new Exception("Address2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("State")) throw new Exception("State is Missing");
-                    if (!dtwallthistory.Columns.Contains("City")) throw new Exception("City is Missing");
-                    if (!dtwallthistory.Columns.Contains("Pincode")) throw new Exception("Pincode is Missing");
-                    if (!dtwallthistory.Columns.Contains("EmailId1")) throw new Exception("EmailId1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("EmailId2")) throw new Exception("EmailId2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactNO1")) throw new Exception("ContactNO1 is Missing");
-                    if (!dtwallthistory.Columns.Contains("ContactNO2")) throw new Exception("ContactNO2 is Missing");
-                    if (!dtwallthistory.Columns.Contains("DateOfBirth")) throw new Exception("DateOfBirth is Missing");
-                    if (!dtwallthistory.Columns.Contains("Qualification")) throw new Exception("Qualification is Missing");
-                    if (!dtwallthistory.Columns.Contains("Gender")) throw new Exception("Gender is Missing");
-                    if (!dtwallthistory.Columns.Contains("Age")) throw new Exception("Age is Missing");
+                    if (!dtRequest.Columns.Contains("RegistartionId")) throw new Exception("RegistartionId ID Missing");
+                    if (!dtRequest.Columns.Contains("OrgName")) throw new Exception("Organization Name  Missing");
+                    if (!dtRequest.Columns.Contains("OrgAddress1")) throw new Exception("Organization Address1 Missing");
+                    if (!dtRequest.Columns.Contains("OrgAddress2")) throw new Exception("Organization Address2 Missing");
+                    if (!dtRequest.Columns.Contains("OrgEstDate")) throw new Exception("Organization Establishment Date Missing");
+                    if (!dtRequest.Columns.Contains("ContactPersonName")) throw new Exception("ContactPersonName Name Missing");
+                    if (!dtRequest.Columns.Contains("Address1")) throw new Exception("Address1 is Missing");
+                    if (!dtRequest.Columns.Contains("Address2")) throw new Exception("Address2 is Missing");
+                    if (!dtRequest.Columns.Contains("State")) throw new Exception("State is Missing");
+                    if (!dtRequest.Columns.Contains("City")) throw new Exception("City is Missing");
+                    if (!dtRequest.Columns.Contains("Pincode")) throw new Exception("Pincode is Missing");
+                    if (!dtRequest.Columns.Contains("EmailId1")) throw new Exception("EmailId1 is Missing");
+                    if (!dtRequest.Columns.Contains("EmailId2")) throw new Exception("EmailId2 is Missing");
+                    if (!dtRequest.Columns.Contains("ContactNO1")) throw new Exception("ContactNO1 is Missing");
+                    if (!dtRequest.Columns.Contains("ContactNO2")) throw new Exception("ContactNO2 is Missing");
+                    if (!dtRequest.Columns.Contains("DateOfBirth")) throw new Exception("DateOfBirth is Missing");
+                    if (!dtRequest.Columns.Contains("Qualification")) throw new Exception("Qualification is Missing");
+                    if (!dtRequest.Columns.Contains("Gender")) throw new Exception("Gender is Missing");
+                    if (!dtRequest.Columns.Contains("Age")) throw new Exception("Age is Missing");
 
                     //Init Variables
 
-                    Int64 RegistartionId = Convert.ToInt64(dtwallthistory.Rows[0]["RegistartionId"]);
-                    String OrgName = Convert.ToString(dtwallthistory.Rows[0]["OrgName"]);
-                    String OrgAddress1 = Convert.ToString(dtwallthistory.Rows[0]["OrgAddress1"]);
-                    String OrgAddress2 = Convert.ToString(dtwallthistory.Rows[0]["OrgAddress2"]);
-                    String OrgEstDate = Convert.ToString(dtwallthistory.Rows[0]["OrgEstDate"]);
-                    String ContactPersonName = Convert.ToString(dtwallthistory.Rows[0]["ContactPersonName"]);
-                    String Address1 = Convert.ToString(dtwallthistory.Rows[0]["Address1"]);
-                    String Address2 = Convert.ToString(dtwallthistory.Rows[0]["Address2"]);
-                    String State = Convert.ToString(dtwallthistory.Rows[0]["State"]);
-                    String City = Convert.ToString(dtwallthistory.Rows[0]["City"]);
-                    String Pincode = Convert.ToString(dtwallthistory.Rows[0]["Pincode"]);
-                    String EmailId1 = Convert.ToString(dtwallthistory.Rows[0]["EmailId1"]);
-                    String EmailId2 = Convert.ToString(dtwallthistory.Rows[0]["EmailId2"]);
-                    String ContactNO1 = Convert.ToString(dtwallthistory.Rows[0]["ContactNO1"]);
-                    String ContactNO2 = Convert.ToString(dtwallthistory.Rows[0]["ContactNO2"]);
-                    String DateOfBirth = Convert.ToString(dtwallthistory.Rows[0]["DateOfBirth"]);
-                    String Qualification = Convert.ToString(dtwallthistory.Rows[0]["Qualification"]);
-                    String Gender = Convert.ToString(dtwallthistory.Rows[0]["Gender"]);
-                    String Age = Convert.ToString(dtwallthistory.Rows[0]["Age"]);
+                    Int64 RegistartionId = Convert.ToInt64(dtRequest.Rows[0]["RegistartionId"]);
+                    String OrgName = Convert.ToString(dtRequest.Rows[0]["OrgName"]);
+                    String OrgAddress1 = Convert.ToString(dtRequest.Rows[0]["OrgAddress1"]);
+                    String OrgAddress2 = Convert.ToString(dtRequest.Rows[0]["OrgAddress2"]);
+                    String OrgEstDate = Convert.ToString(dtRequest.Rows[0]["OrgEstDate"]);
+                    String ContactPersonName = Convert.ToString(dtRequest.Rows[0]["ContactPersonName"]);
+                    String Address1 = Convert.ToString(dtRequest.Rows[0]["Address1"]);
+                    String Address2 = Convert.ToString(dtRequest.Rows[0]["Address2"]);
+                    String State = Convert.ToString(dtRequest.Rows[0]["State"]);
+                    String City = Convert.ToString(dtRequest.Rows[0]["City"]);
+                    String Pincode = Convert.ToString(dtRequest.Rows[0]["Pincode"]);
+                    String EmailId1 = Convert.ToString(dtRequest.Rows[0]["EmailId1"]);
+                    String EmailId2 = Convert.ToString(dtRequest.Rows[0]["EmailId2"]);
+                    String ContactNO1 = Convert.ToString(dtRequest.Rows[0]["ContactNO1"]);
+                    String ContactNO2 = Convert.ToString(dtRequest.Rows[0]["ContactNO2"]);
+                    String DateOfBirth = Convert.ToString(dtRequest.Rows[0]["DateOfBirth"]);
+                    String Qualification = Convert.ToString(dtRequest.Rows[0]["Qualification"]);
+                    String Gender = Convert.ToString(dtRequest.Rows[0]["Gender"]);
+                    String Age = Convert.ToString(dtRequest.Rows[0]["Age"]);
                     Int64 service_id = 2;
 
                    
@@ -214,24 +210,20 @@ namespace wcfhumanity
                     ContactNO1, ContactNO2,DateOfBirth,Qualification,Gender,Age,service_id  };
                     List<SqlParameter> sqlParameters = new List<SqlParameter>();
                     sqlParameters = SqlHelper.Set_SQL_Parameters(paramNames, paramValues);
-                    Int64 MassageRetID = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_organization_Save", sqlParameters.ToArray()));
-                    if (MassageRetID > 0)
+                    Int64 NewRegistrationId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_organization_Save", sqlParameters.ToArray()));
+                    if (NewRegistrationId > 0)
                     {
                         Int64 LoginId = 0;
                         String Password = GetRandomPasswordUsingGUID(6);
-                        String[] paramNames2 = { "@LoginID", "@RegistrationID", "@MobileNo", "@Password", "@FirstTimePasswordChanged" };
-                        object[] paramValues2 = { LoginId, MassageRetID, ContactNO1, Password, 0 };
-                        List<SqlParameter> sqlParameters2 = new List<SqlParameter>();
-                        sqlParameters2 = SqlHelper.Set_SQL_Parameters(paramNames2, paramValues2);
 
-                        Int64 loginid = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", new Object[] { LoginId, MassageRetID, ContactNO1, Password, 0 }));
-                        if (loginid > 0)
+                        Int64 NewLoginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", new Object[] { LoginId, NewRegistrationId, ContactNO1, Password, 0 }));
+                        if (NewLoginId > 0)
                         {
                             if (inputDs.Tables[1].Rows.Count > 0)
                             {
                                 foreach (DataRow varRow in inputDs.Tables[1].Rows)
                                 {
-                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", new Object[] { loginid, Convert.ToInt64(varRow["ServiceID"]) });
+                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", new Object[] { NewLoginId, Convert.ToInt64(varRow["ServiceID"]) });
 
                                 }
                             }

@@ -85,26 +85,22 @@ namespace wcfhumanity
                     object[] v = { RegistartionId, OrgName, OrgAddress1, OrgAddress2, OrgEstDate,  ContactPersonName, Address1, Address2, State, City, Pincode, EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId };
                     List<SqlParameter> prm = new List<SqlParameter>();
                     prm = SqlHelper.Set_SQL_Parameters(p, v);
-                    long result = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_organization_Save", prm.ToArray()));
-                    if (result > 0)
+                    long NewRegistrationId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_organization_Save", prm.ToArray()));
+                    if (NewRegistrationId > 0)
                     {
                        
                         //create login for the organization user
                         long loginid = 0;
                         string Password = GetRandomPasswordUsingGUID(6);
-                        string[] p2 = { "@LoginID", "@RegistartionID", "@MobileNo", "@Password", "@FirstTimePasswordChanged" };
-                        object[] v2 = { loginid, result, ContactNO1, Password, 0 };
-                        List<SqlParameter> prm2 = new List<SqlParameter>();
-                        prm2 = SqlHelper.Set_SQL_Parameters(p2, v2);
-                        long result2 = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", loginid, result, ContactNO1, Password, 0));
-                        if (result2 > 0)
+                        long NewLoginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", loginid, NewRegistrationId, ContactNO1, Password, 0));
+                        if (NewLoginId > 0)
                         {
                             //save service offered.
                             if (DS.Tables[1].Rows.Count > 0)
                             {
                                 foreach (DataRow r in DS.Tables[1].Rows)
                                 {
-                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", result2, Convert.ToInt64(r["ServiceID"]));
+                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", NewLoginId, Convert.ToInt64(r["ServiceID"]));
                                 }
                             }
                         }
@@ -142,7 +138,7 @@ namespace wcfhumanity
                             DateTime EventDate = DateTime.ParseExact(Convert.ToString(dt.Rows[0]["EventDate"]), "dd/MM/yyyy", new CultureInfo("en-GB").DateTimeFormat);
                             string EventTitle = Convert.ToString(dt.Rows[0]["EventTitle"]);
                             string EventAddress = Convert.ToString(dt.Rows[0]["EventAddress"]);
-                            string OrgName1 = Convert.ToString(dt.Rows[0]["OrgName"]);
+                            string EventOrgName = Convert.ToString(dt.Rows[0]["OrgName"]);
                             string HandlerName = Convert.ToString(dt.Rows[0]["HandlerName"]);
                             string HandlerAddress = Convert.ToString(dt.Rows[0]["HandlerAddress"]);
                             string HandlerMobile1 = Convert.ToString(dt.Rows[0]["HandlerMobile1"]);
@@ -160,18 +156,18 @@ namespace wcfhumanity
                             string EventDetails = Convert.ToString(dt.Rows[0]["EventDetails"]);
 
                             string[] p1 = { "@EventId", "@LoginId", "@EventDate", "@EventTitle", "@EventAddress", "@OrgName", "@HandlerName", "@HandlerAddress", "@HandlerMobile1", "@HandlerMobile2", "@HandlerEmail1", "@HandlerEmail2", "@EventType", "@NoOfMembers", "@EventCelebrateOrgName", "@EventCelebrateOrgAddress", "@EventCelebrateOrgMobile1", "@EventCelebrateOrgMobile2", "@EventCelebrateOrgEmail1", "@EventCelebrateOrgEmail2", "@EventDetails" };
-                            object[] v1 = { EventId, result2, EventDate, EventTitle, EventAddress, OrgName1, HandlerName, HandlerAddress, HandlerMobile1, HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress, EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails };
+                            object[] v1 = { EventId, NewLoginId, EventDate, EventTitle, EventAddress, EventOrgName, HandlerName, HandlerAddress, HandlerMobile1, HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress, EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails };
                             List<SqlParameter> prm1 = new List<SqlParameter>();
                             prm1 = SqlHelper.Set_SQL_Parameters(p1, v1);
-                            long result1 = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", prm1.ToArray()));
-                            if (result1 > 0)
+                            long NewEventId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", prm1.ToArray()));
+                            if (NewEventId > 0)
                             {
                                 //save beneficials for the event
                                 if (DS.Tables[3].Rows.Count > 0)
                                 {
                                     foreach (DataRow r in DS.Tables[3].Rows)
                                     {
-                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", result1, r["BeneficialName"]);
+                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", NewEventId, r["BeneficialName"]);
                                     }
                                 }
                             }
@@ -263,18 +259,14 @@ namespace wcfhumanity
                     object[] v = { RegistartionId,ContactPersonName, Address1, Address2, State, City, Pincode, EmailId1, EmailId2, ContactNO1, ContactNO2, DateOfBirth, Qualification, Gender, Age, ServiceTypeId };
                     List<SqlParameter> prm = new List<SqlParameter>();
                     prm = SqlHelper.Set_SQL_Parameters(p, v);
-                    long result = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_Individual_Save", prm.ToArray()));
-                    if (result > 0)
+                    long NewRegistrationId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "Registration_Individual_Save", prm.ToArray()));
+                    if (NewRegistrationId > 0)
                     {
                         //create login for individual user
                         long loginid = 0;
                         string Password = GetRandomPasswordUsingGUID(6);
-                        string[] p2 = { "@LoginID", "@RegistartionID", "@MobileNo", "@Password", "@FirstTimePasswordChanged" };
-                        object[] v2 = { loginid, result, ContactNO1, Password, 0 };
-                        List<SqlParameter> prm2 = new List<SqlParameter>();
-                        prm2 = SqlHelper.Set_SQL_Parameters(p2, v2);
-                        long result2 = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", loginid, result, ContactNO1, Password, 0));
-                        if (result2 > 0)
+                        long NewLoginId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, "Login_Save", loginid, NewRegistrationId, ContactNO1, Password, 0));
+                        if (NewLoginId > 0)
                         {
                             //save service offered.
                             if (DS.Tables[1].Rows.Count > 0)
@@ -282,7 +274,7 @@ namespace wcfhumanity
                                 foreach (DataRow r in DS.Tables[1].Rows)
                                 {
 
-                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", result2, Convert.ToInt64(r["ServiceID"]));
+                                    SqlHelper.ExecuteNonQuery(connString, "User_Service_Save", NewLoginId, Convert.ToInt64(r["ServiceID"]));
                                 }
                             }
                         }
@@ -333,18 +325,18 @@ namespace wcfhumanity
                             string EventDetails = Convert.ToString(dt.Rows[0]["EventDetails"]);
 
                             string[] p1 = { "@EventId", "@LoginId","@EventDate", "@EventTitle", "@EventAddress", "@OrgName", "@HandlerName", "@HandlerAddress", "@HandlerMobile1", "@HandlerMobile2", "@HandlerEmail1", "@HandlerEmail2", "@EventType", "@NoOfMembers", "@EventCelebrateOrgName", "@EventCelebrateOrgAddress", "@EventCelebrateOrgMobile1", "@EventCelebrateOrgMobile2", "@EventCelebrateOrgEmail1", "@EventCelebrateOrgEmail2", "@EventDetails" };
-                            object[] v1 = { EventId, result2, EventDate, EventTitle, EventAddress, OrgName, HandlerName, HandlerAddress, HandlerMobile1, HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress, EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails };
+                            object[] v1 = { EventId, NewLoginId, EventDate, EventTitle, EventAddress, OrgName, HandlerName, HandlerAddress, HandlerMobile1, HandlerMobile2, HandlerEmail1, HandlerEmail2, EventType, NoOfMembers, EventCelebrateOrgName, EventCelebrateOrgAddress, EventCelebrateOrgMobile1, EventCelebrateOrgMobile2, EventCelebrateOrgEmail1, EventCelebrateOrgEmail2, EventDetails };
                             List<SqlParameter> prm1 = new List<SqlParameter>();
                             prm1 = SqlHelper.Set_SQL_Parameters(p1, v1);
-                            long result1 = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", prm1.ToArray()));
-                            if (result1 > 0)
+                            long NewEventId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", prm1.ToArray()));
+                            if (NewEventId > 0)
                             {
                                 //save if beneficial selected for event
                                 if (DS.Tables[3].Rows.Count > 0)
                                 {
                                     foreach (DataRow r in DS.Tables[3].Rows)
                                     {
-                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", result1, r["BeneficialName"]);
+                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", NewEventId, r["BeneficialName"]);
                                     }
                                 }
                             }
@@ -389,20 +381,20 @@ namespace wcfhumanity
             {
                 DataSet DS = convertJsonStringToDataSet(requestData);
 
-                DataSet DS2 = SqlHelper.ExecuteDataset(connString, CommandType.StoredProcedure, "Get_Benefical_All");
-                DataTable dt1 = DS2.Tables[0];
-                if (dt1.Rows.Count > 0)
+                DataSet dsBeneficial = SqlHelper.ExecuteDataset(connString, CommandType.StoredProcedure, "Get_Benefical_All");
+                DataTable dtBeneficial = dsBeneficial.Tables[0];
+                if (dtBeneficial.Rows.Count > 0)
                 {
-                    if (!dt1.Columns.Contains("BeneficialId")) { throw new Exception("BeneficialId Missing"); }
-                    if (!dt1.Columns.Contains("BeneficialName")) { throw new Exception("Beneficial Name Missing"); }
-                    if (!dt1.Columns.Contains("EventId")) { throw new Exception("EventId is Missing"); }
-                    if (!dt1.Columns.Contains("Status")) { throw new Exception("Beneficial Status Missing"); }
-                    if (!dt1.Columns.Contains("CreatedDateTime")) { throw new Exception("Beneficial CreatedDateTime Missing"); }
+                    if (!dtBeneficial.Columns.Contains("BeneficialId")) { throw new Exception("BeneficialId Missing"); }
+                    if (!dtBeneficial.Columns.Contains("BeneficialName")) { throw new Exception("Beneficial Name Missing"); }
+                    if (!dtBeneficial.Columns.Contains("EventId")) { throw new Exception("EventId is Missing"); }
+                    if (!dtBeneficial.Columns.Contains("Status")) { throw new Exception("Beneficial Status Missing"); }
+                    if (!dtBeneficial.Columns.Contains("CreatedDateTime")) { throw new Exception("Beneficial CreatedDateTime Missing"); }
 
-                    foreach (DataRow r in dt1.Rows)
+                    foreach (DataRow r in dtBeneficial.Rows)
                     {
                         row = new Dictionary<string, object>();
-                        foreach (DataColumn col in DS2.Tables[0].Columns)
+                        foreach (DataColumn col in dsBeneficial.Tables[0].Columns)
                         {
                             if (Convert.ToString(col.ColumnName) == "BeneficialId")
                             {
