@@ -118,8 +118,7 @@ namespace wcfhumanity
                 s = serializer.Serialize(Info);
             }
 
-            string finals = s.Replace(@"u0026", "&");
-            return finals;
+            return s.Replace(@"u0026", "&");
         }
 
         public string GetAllServiceicon(string requestData)
@@ -256,8 +255,7 @@ namespace wcfhumanity
                 s = serializer.Serialize(Info);
             }
 
-            string finals = s.Replace(@"u0026", "&");
-            return finals;
+            return s.Replace(@"u0026", "&");
         }
 
         public string AddService(string requestData)
@@ -317,7 +315,7 @@ namespace wcfhumanity
                     List<SqlParameter> param = new List<SqlParameter>();
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
-                    mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray()); 
+                    SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray()); 
                     row = new Dictionary<String, Object>();
                     row.Add("Status", "Success");
                     row.Add("StatusMsg", "Success");
@@ -398,7 +396,7 @@ namespace wcfhumanity
                     List<SqlParameter> param = new List<SqlParameter>();
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
-                    mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray());
+                    SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Save", param.ToArray());
                     row = new Dictionary<String, Object>();
                     row.Add("Status", "Success");
                     row.Add("StatusMsg", "Success");
@@ -463,7 +461,7 @@ namespace wcfhumanity
                     List<SqlParameter> param = new List<SqlParameter>();
                     param = SqlHelper.Set_SQL_Parameters(fld, val);
 
-                    mServiceId = SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Delete", param.ToArray());
+                    SqlHelper.ExecuteNonQuery(connString, CommandType.StoredProcedure, "Service_Delete", param.ToArray());
                     row = new Dictionary<String, Object>();
                     row.Add("Status", "Success");
                     row.Add("StatusMsg", "Success");
@@ -495,14 +493,14 @@ namespace wcfhumanity
             Dictionary<String, Object> row;
             List<Dictionary<String, Object>> MainRows = new List<Dictionary<String, Object>>();
             Dictionary<String, Object> MainRow;
-            List<Dictionary<String, Object>> ServiceRow = new List<Dictionary<String, Object>>();
-            Dictionary<String, Object> ServiceRows;
+            List<Dictionary<String, Object>> ServiceRows = new List<Dictionary<String, Object>>();
+            Dictionary<String, Object> ServiceRow;
 
-            List<Dictionary<String, Object>> UserRefRow = new List<Dictionary<String, Object>>();
-            Dictionary<String, Object> UserRefRows;
-            Dictionary<String, Object> FamilyDetailsRows;
+            List<Dictionary<String, Object>> UserRefRows = new List<Dictionary<String, Object>>();
+            Dictionary<String, Object> UserRefRow;
+            Dictionary<String, Object> FamilyDetailsRow;
 
-            List<Dictionary<String, Object>> FamilyMemberDetailsRow = new List<Dictionary<String, Object>>();
+            List<Dictionary<String, Object>> FamilyDetailsRows = new List<Dictionary<String, Object>>();
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
@@ -710,95 +708,95 @@ namespace wcfhumanity
 
                             foreach (DataRow dr in dsService.Tables[0].Rows)
                             {
-                                ServiceRows = new Dictionary<String, Object>();
+                                ServiceRow = new Dictionary<String, Object>();
                                 foreach (DataColumn col in dsService.Tables[0].Columns)
                                 {
                                     if (Convert.ToString(col.ColumnName) == "ServiceID")
                                     {
-                                        ServiceRows.Add(col.ColumnName, dr[col]);
+                                        ServiceRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "ServiceName")
                                     {
-                                        ServiceRows.Add(col.ColumnName, dr[col]);
+                                        ServiceRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "ServiceNameGuj")
                                     {
-                                        ServiceRows.Add(col.ColumnName, dr[col]);
+                                        ServiceRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "Status")
                                     {
-                                        ServiceRows.Add(col.ColumnName, dr[col]);
+                                        ServiceRow.Add(col.ColumnName, dr[col]);
                                     }
                                 }
-                                ServiceRow.Add(ServiceRows);
+                                ServiceRows.Add(ServiceRow);
                             }
 
                             DataSet dsUserRef = SqlHelper.ExecuteDataset(this.connString, "SP_User_ReferenceDetails_Get", Convert.ToUInt64(dt.Rows[0].ItemArray[0]));
 
                             foreach (DataRow dr in dsUserRef.Tables[0].Rows)
                             {
-                                UserRefRows = new Dictionary<String, Object>();
+                                UserRefRow = new Dictionary<String, Object>();
                                 foreach (DataColumn col in dsUserRef.Tables[0].Columns)
                                 {
                                                                         
                                     if (Convert.ToString(col.ColumnName) == "ReferenceByName")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "ReferenceByAddress")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "ReferenceByContactNo")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "EmergencyConatactPerson")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "EmergencyContactNo")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "EmergencyAddress")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "EmergencyRelationship")
                                     {
-                                        UserRefRows.Add(col.ColumnName, dr[col]);
+                                        UserRefRow.Add(col.ColumnName, dr[col]);
                                     }
                                 }
-                                UserRefRow.Add(UserRefRows);
+                                UserRefRows.Add(UserRefRow);
                             }
 
                             DataSet dsFamilyDetails = SqlHelper.ExecuteDataset(this.connString, "SP_User_FamilyDetails_Get", Convert.ToUInt64(dt.Rows[0].ItemArray[0]));
 
                             foreach (DataRow dr in dsFamilyDetails.Tables[0].Rows)
                             {
-                                FamilyDetailsRows = new Dictionary<String, Object>();
+                                FamilyDetailsRow = new Dictionary<String, Object>();
                                 foreach (DataColumn col in dsFamilyDetails.Tables[0].Columns)
                                 {
 
                                     if (Convert.ToString(col.ColumnName) == "FamilyMemName")
                                     {
-                                        FamilyDetailsRows.Add(col.ColumnName, dr[col]);
+                                        FamilyDetailsRow.Add(col.ColumnName, dr[col]);
                                     }
                                     else if (Convert.ToString(col.ColumnName) == "Relationship")
                                     {
-                                        FamilyDetailsRows.Add(col.ColumnName, dr[col]);
+                                        FamilyDetailsRow.Add(col.ColumnName, dr[col]);
                                     }
                                 }
-                                FamilyMemberDetailsRow.Add(FamilyDetailsRows);
+                                FamilyDetailsRows.Add(FamilyDetailsRow);
                             }
                         }
 
                         MainRow = new Dictionary<String, Object>();
                         MainRow.Add("responseData", Info);
-                        MainRow.Add("ServiceDetails", ServiceRow);
-                        MainRow.Add("ReferenceDetails", UserRefRow);
-                        MainRow.Add("FamilyDetails", FamilyMemberDetailsRow);
+                        MainRow.Add("ServiceDetails", ServiceRows);
+                        MainRow.Add("ReferenceDetails", UserRefRows);
+                        MainRow.Add("FamilyDetails", FamilyDetailsRows);
                         MainRow.Add("Status", "success");
                         MainRows.Add(MainRow);
                         s = serializer.Serialize(MainRows);
@@ -826,8 +824,7 @@ namespace wcfhumanity
                 s = serializer.Serialize(Info);
             }
 
-            string finals = s.Replace(@"u0026", "&");
-            return finals;
+            return s.Replace(@"u0026", "&");
         }
     }
 }

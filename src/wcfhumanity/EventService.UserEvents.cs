@@ -206,25 +206,25 @@ namespace wcfhumanity
 
                             sqlParameters = SqlHelper.Set_SQL_Parameters(paramName, paramValue);
 
-                            long ret = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", sqlParameters.ToArray()));
+                            long SavedEventId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", sqlParameters.ToArray()));
 
-                            if (ret > 0)
+                            if (SavedEventId > 0)
                             {
 
                                 if (reqData.Tables[2].Rows.Count > 0)
                                 {
-                                    foreach (DataRow dtRows in reqData.Tables[2].Rows)
+                                    foreach (DataRow row in reqData.Tables[2].Rows)
                                     {
-                                        long ServiceId = Convert.ToInt64(dtRows["ServiceId"]);
-                                        SqlHelper.ExecuteNonQuery(connString, "SP_Eventwise_Service_Save", ret, ServiceId);
+                                        long ServiceId = Convert.ToInt64(row["ServiceId"]);
+                                        SqlHelper.ExecuteNonQuery(connString, "SP_Eventwise_Service_Save", SavedEventId, ServiceId);
                                     }
                                 }
                                 if (reqData.Tables[3].Rows.Count > 0)
                                 {
-                                    foreach (DataRow dtRows in reqData.Tables[3].Rows)
+                                    foreach (DataRow row in reqData.Tables[3].Rows)
                                     {
-                                        object BeneficialName = dtRows["BeneficialName"];
-                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", ret, BeneficialName);
+                                        object BeneficialName = row["BeneficialName"];
+                                        SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", SavedEventId, BeneficialName);
                                     }
                                 }
                             }
@@ -307,143 +307,143 @@ namespace wcfhumanity
                         throw new Exception("SessionId Is Invalid.");
                     }
 
-                    DataSet users = SqlHelper.ExecuteDataset(connString, "SP_Event_View_By_LoginID", Convert.ToInt64(loginId));
-                    DataTable dtProgramLiofVendor = users.Tables[0];
+                    DataSet dsEvent = SqlHelper.ExecuteDataset(connString, "SP_Event_View_By_LoginID", loginId);
+                    DataTable dtEvent = dsEvent.Tables[0];
 
-                    if (dtProgramLiofVendor.Rows.Count > 0)
+                    if (dtEvent.Rows.Count > 0)
                     {
-                        if (!dtProgramLiofVendor.Columns.Contains("EventId"))
+                        if (!dtEvent.Columns.Contains("EventId"))
                         {
                             throw new Exception("EventId Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("EventTitle"))
+                        if (!dtEvent.Columns.Contains("EventTitle"))
                         {
                             throw new Exception("EventTitle Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("EventAddress"))
+                        if (!dtEvent.Columns.Contains("EventAddress"))
                         {
                             throw new Exception("EventAddress Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("OrgName"))
+                        if (!dtEvent.Columns.Contains("OrgName"))
                         {
                             throw new Exception("OrgName Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("HandlerName"))
+                        if (!dtEvent.Columns.Contains("HandlerName"))
                         {
                             throw new Exception("HandlerName Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("HandlerAddress"))
+                        if (!dtEvent.Columns.Contains("HandlerAddress"))
                         {
                             throw new Exception("HandlerAddress Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("HandlerMobile1"))
+                        if (!dtEvent.Columns.Contains("HandlerMobile1"))
                         {
                             throw new Exception("HandlerMobile1 Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("EventDate"))
+                        if (!dtEvent.Columns.Contains("EventDate"))
                         {
                             throw new Exception("EventDate Missing");
                         }
 
-                        if (!dtProgramLiofVendor.Columns.Contains("EventCelebrateOrgName"))
+                        if (!dtEvent.Columns.Contains("EventCelebrateOrgName"))
                         {
                             throw new Exception("Event Celebrate Oraganization Name Missing");
                         }
 
 
 
-                        foreach (DataRow dtRows in dtProgramLiofVendor.Rows)
+                        foreach (DataRow row in dtEvent.Rows)
                         {
                             detail = new Dictionary<string, object>();
 
-                            foreach (DataColumn column in users.Tables[0].Columns)
+                            foreach (DataColumn column in dsEvent.Tables[0].Columns)
                             {
                                 if (Convert.ToString(column.ColumnName) == "EventId")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventTitle")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventDate")
                                 {
-                                    detail.Add(column.ColumnName, Convert.ToString(Convert.ToDateTime(dtRows[column]).ToString("dd/MM/yyyy")).Replace(" 12:00:00 AM", ""));
+                                    detail.Add(column.ColumnName, Convert.ToString(Convert.ToDateTime(row[column]).ToString("dd/MM/yyyy")).Replace(" 12:00:00 AM", ""));
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "OrgName")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerName")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerAddress")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerMobile1")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerMobile2")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerEmail1")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "HandlerEmail2")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventType")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "NoOfMembers")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgName")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgAddress")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgMobile1")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgMobile2")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgEmail1")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventCelebrateOrgEmail2")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "EventDetails")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
                                 else if (Convert.ToString(column.ColumnName) == "CreateDateTime")
                                 {
-                                    detail.Add(column.ColumnName, dtRows[column]);
+                                    detail.Add(column.ColumnName, row[column]);
                                 }
 
                             }
@@ -674,27 +674,27 @@ namespace wcfhumanity
 
                                 sqlParameters = SqlHelper.Set_SQL_Parameters(paramName, paramValue);
 
-                                long ret = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", sqlParameters.ToArray()));
+                                long SavedEventId = Convert.ToInt64(SqlHelper.ExecuteScalar(connString, CommandType.StoredProcedure, "EventMaster_Save", sqlParameters.ToArray()));
 
-                                if (ret > 0)
+                                if (SavedEventId > 0)
                                 {
 
                                     if (reqData.Tables[2].Rows.Count > 0)
                                     {
-                                        SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Service_By_EventId", ret);
-                                        foreach (DataRow dtRows in reqData.Tables[2].Rows)
+                                        SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Service_By_EventId", SavedEventId);
+                                        foreach (DataRow row in reqData.Tables[2].Rows)
                                         {
-                                            long ServiceId = Convert.ToInt64(dtRows["ServiceId"]);
-                                            SqlHelper.ExecuteNonQuery(connString, "SP_Eventwise_Service_Save", ret, ServiceId);
+                                            long ServiceId = Convert.ToInt64(row["ServiceId"]);
+                                            SqlHelper.ExecuteNonQuery(connString, "SP_Eventwise_Service_Save", SavedEventId, ServiceId);
                                         }
                                     }
                                     if (reqData.Tables[3].Rows.Count > 0)
                                     {
-                                        SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Beneficial_By_EventId", ret);
-                                        foreach (DataRow dtRows in reqData.Tables[3].Rows)
+                                        SqlHelper.ExecuteNonQuery(connString, "SP_Delete_Beneficial_By_EventId", SavedEventId);
+                                        foreach (DataRow row in reqData.Tables[3].Rows)
                                         {
-                                            object BeneficialName = dtRows["BeneficialName"];
-                                            SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", ret, BeneficialName);
+                                            object BeneficialName = row["BeneficialName"];
+                                            SqlHelper.ExecuteNonQuery(connString, "Event_Beneficial_Save", SavedEventId, BeneficialName);
                                         }
                                     }
                                 }
