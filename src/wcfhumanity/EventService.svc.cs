@@ -12,9 +12,6 @@ namespace wcfhumanity
     using Newtonsoft.Json.Linq;
     using System.Web.Script.Serialization;
     using System.Data;
-    using System.Net;
-    using System.Runtime.Serialization.Json;       
-    using System.Data;
 
     public partial class EventService : IEventService
     {
@@ -304,13 +301,10 @@ namespace wcfhumanity
                         throw new Exception("EventId Missing");
                     }
 
-                    //A. Retreive string Parameter Value From Data Table
                     String LoginId = Convert.ToString(dtMain.Rows[0]["LoginId"]);
 
-                    //B. Retreive string Parameter Value From Data Table
                     String SessionId = Convert.ToString(dtMain.Rows[0]["SessionId"]);
 
-                    //C. Retreive string Parameter Value From Data Table
                     String EventId = Convert.ToString(dtMain.Rows[0]["EventId"]);
 
                     if (SessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId))
@@ -621,10 +615,8 @@ namespace wcfhumanity
                         throw new Exception("SessionId Missing");
                     }
 
-                    //A. Retreive string Parameter Value From Data Table
                     String LoginId = Convert.ToString(dtMain.Rows[0]["LoginId"]);
 
-                    //B. Retreive string Parameter Value From Data Table
                     String SessionId = Convert.ToString(dtMain.Rows[0]["SessionId"]);
 
                     if (SessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId))
@@ -741,10 +733,8 @@ namespace wcfhumanity
                         throw new Exception("SessionId Missing");
                     }
 
-                    //A. Retreive string Parameter Value From Data Table
                     String LoginId = Convert.ToString(dtMain.Rows[0]["LoginId"]);
 
-                    //B. Retreive string Parameter Value From Data Table
                     String SessionId = Convert.ToString(dtMain.Rows[0]["SessionId"]);
 
                     if (SessionId.ToString() == Helper.Generate_N_Validate_Session(LoginId))

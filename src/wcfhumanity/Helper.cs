@@ -15,7 +15,6 @@ namespace wcfhumanity
         {
             // SHA512 is disposable by inheritance.  
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(sText);
-            var encoding = new System.Text.UnicodeEncoding();
 
             using (var sha512 = new SHA512Managed())
             {
