@@ -245,6 +245,10 @@ namespace wcfhumanity
                             resultparent.Add(result);
                             strResult = serializer.Serialize(resultparent);
                         }
+                        else
+                        {
+                            throw new Exception("Event Image Not Uploaded.");
+                        }
                     }
                     else
                     {

@@ -183,6 +183,10 @@ namespace wcfhumanity
                         rows.Add(row);
                         responseData = serializer.Serialize(rows);
                     }
+                    else
+                    {
+                        throw new Exception("Registartion Not Successfully.");
+                    }
                 }
                 else
                 {
@@ -351,6 +355,10 @@ namespace wcfhumanity
                         row.Add("StatusMsg", "Success");
                         rows.Add(row);
                         responseData = serializer.Serialize(rows);
+                    }
+                    else
+                    {
+                        throw new Exception("Registartion Not Successfully.");
                     }
                 }
                 else {

@@ -475,12 +475,17 @@ namespace wcfhumanity
                     }
                     
                 }
+                else
+                {
+                    throw new Exception("No Records Found.");
+                }
             }
             catch (Exception ex)
             {
                 colValuesrows = new Dictionary<string, object>();
                 colValuesrows.Add("Status", "error");
                 colValuesrows.Add("StatusMsg", ex.Message.ToString());
+                rowsprofile.Clear();
                 rowsprofile.Add(colValuesrows);
                 sResponse = serializer.Serialize(rowsprofile);
             }
@@ -743,6 +748,10 @@ namespace wcfhumanity
                     {
                         throw new Exception("SessionId Is Invalid.");
                     }
+                }
+                else
+                {
+                    throw new Exception("No Records Found.");
                 }
             }
             catch (Exception ex)

@@ -244,6 +244,10 @@ namespace wcfhumanity
                         throw new Exception("SessionId Is Invalid.");
                     }
                 }
+                else
+                {
+                    throw new Exception("No Records Found.");
+                }
             }
             catch (Exception ex)
             {
@@ -820,6 +824,7 @@ namespace wcfhumanity
                 row.Add("Status", "error");
                 row.Add("StatusMsg", ex.Message.ToString());
 
+                Info.Clear();
                 Info.Add(row);
                 s = serializer.Serialize(Info);
             }

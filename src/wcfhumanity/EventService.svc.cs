@@ -571,6 +571,10 @@ namespace wcfhumanity
                         throw new Exception("SessionId Is Invalid.");
                     }
                 }
+                else
+                {
+                    throw new Exception("No Records Found.");
+                }
 
             }
             catch (Exception ex)
@@ -578,6 +582,7 @@ namespace wcfhumanity
                 respHashTableEvent = new Dictionary<string, object>();
                 respHashTableEvent.Add("Status", "error");
                 respHashTableEvent.Add("StatusMsg", ex.Message.ToString());
+                lstrow.Clear();
                 lstrow.Add(respHashTableEvent);
                 rs = serializer.Serialize(lstrow);
             }
@@ -691,6 +696,10 @@ namespace wcfhumanity
                     {
                         throw new Exception("SessionId Is Invalid.");
                     }
+                }
+                else
+                {
+                    throw new Exception("No Records Found.");
                 }
             }
             catch (Exception ex)
@@ -809,6 +818,10 @@ namespace wcfhumanity
                     {
                         throw new Exception("SessionId Is Invalid.");
                     }
+                }
+                else
+                {
+                    throw new Exception("No Records Found.");
                 }
             }
             catch (Exception ex)
